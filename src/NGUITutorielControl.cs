@@ -1,0 +1,57 @@
+using UnityEngine;
+using PixelCrushers.DialogueSystem;
+using PixelCrushers.DialogueSystem.NGUI;
+
+
+[System.Serializable]
+public class NGUITutorielControl : AbstractUIControls
+{
+    public UILabel title;
+    public NGUISubtitleControls message;
+
+    private GameObject currentTutoScreen;
+
+    public void ShowSubtitle(Subtitle subtitle, string prefabPath)
+    {
+        if(title)
+            title.text = subtitle.dialogueEntry.Title.ToUpper();
+
+        // VideoFile is used as a prefab name, appended to prefabPath and loaded from Resources.
+        if (subtitle.dialogueEntry.VideoFile != string.Empty)
+        {
+
+            GameObject instance = Resources.Load(prefabPath+subtitle.dialogueEntry.VideoFile) as GameObject;
+
+            if (currentTutoScreen != instance)
+            {
+                // The previous screen is removed even when the new prefab fails to load, leaving
+                // no screen.
+                RemoveImage();
+                if (instance)
+                {
+                     currentTutoScreen = NGUITools.AddChild(message.panel.gameObject, instance as GameObject);   
+                }
+            }
+        }
+        else
+        {
+            RemoveImage();
+        }
+
+        message.ShowSubtitle(subtitle);
+    }
+
+    void RemoveImage()
+    {
+        if (currentTutoScreen)
+            NGUITools.Destroy(currentTutoScreen);
+    }
+
+    /// <summary>
+    /// Only the message is toggled; the title label keeps its state.
+    /// </summary>
+    public override void SetActive(bool value)
+    {
+        message.SetActive(value);
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using PixelCrushers.DialogueSystem;
+using PixelCrushers.DialogueSystem.Lua;
+
+namespace PixelCrushers.DialogueSystem {
+    /// <summary>
+    /// The delegate receives the Usable that was selected.
+    /// </summary>
+    public delegate void SelectedUsableObjectDelegate(Usable usable);
+    public delegate void DeselectedUsableObjectDelegate(Usable usable);
+
+}
+
+namespace PixelCrushers.DialogueSystem.PlayMaker {
+
+    /// <summary>
+    /// Members are named after the Actor, Item and Location data tables they select.
+    /// </summary>
+    public enum LuaTableEnum { ActorTable, ItemTable, LocationTable };
+
+}
