@@ -1,6 +1,5 @@
 using UnityEngine;
 using PixelCrushers.DialogueSystem;
-using PixelCrushers.DialogueSystem.Lua;
 
 namespace PixelCrushers.DialogueSystem {
     /// <summary>

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays typed commands through the host, as a user would, and gives back what it printed.
+/// Each session boots afresh with its own PlayerPrefs file.
+/// </summary>
+public sealed class Play
+{
+	public readonly string PrefsFile;
+
+	public Play(string prefsFile = null, int width = 1024, int height = 768)
+	{
+		PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+		Capture(() => GameHost.Boot(PrefsFile, width, height));
+	}
+
+	/// <summary>Output of the boot and of every command so far.</summary>
+	public string Log = string.Empty;
+
+	/// <summary>Runs the commands, one a line, and returns what they printed.</summary>
+	public string Do(params string[] commands)
+	{
+		return Capture(() =>
+		{
+			foreach (string command in commands) GameHost.Execute(command);
+		});
+	}
+
+	/// <summary>A new launch on the same saved prefs.</summary>
+	public Play Relaunch(int width = 1024, int height = 768)
+	{
+		return new Play(PrefsFile, width, height);
+	}
+
+	private string Capture(Action action)
+	{
+		TextWriter previous = Console.Out;
+		StringWriter writer = new StringWriter();
+		Console.SetOut(writer);
+		try { action(); }
+		finally { Console.SetOut(previous); }
+		Log += writer.ToString();
+		return writer.ToString();
+	}
+}
