@@ -47,7 +47,11 @@ public static partial class Scenes
 	public static GameObject Obj(string name, GameObject parent)
 	{
 		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
+		if (parent != null)
+		{
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+		}
 		return go;
 	}
 
@@ -210,7 +214,8 @@ public static partial class Scenes
 		menu.boutonNext = Button("boutonNext", panel);
 		menu.boutonClose = Button("boutonClose", panel);
 		menu.grid = Add<UIGrid>("slides", panel);
-		menu.grid.gameObject.AddComponent<SpringPosition>();
+		menu.grid.cellWidth = 2600;
+		menu.grid.gameObject.AddComponent<SpringPosition>().enabled = false;
 		for (int i = 1; i <= 3; i++) Obj("slide" + i, menu.grid.gameObject);
 		menu.title = Label("tutoTitle", panel, "");
 		menu.description = Label("tutoDescription", panel, "");

@@ -63,6 +63,8 @@ public class MenuInGame : MonoBehaviour
 	}
 
 	private void onClipOnButtonRecommencer(){
+		// These buttons are only reachable while paused: time runs again before leaving the level.
+		Time.timeScale = 1f;
     	World.GetInstance().reloadCurrentLevel();
 	}
 	
@@ -71,6 +73,7 @@ public class MenuInGame : MonoBehaviour
 	}
 	
 	private void onClipOnButtonRetours(){
+		Time.timeScale = 1f;
 		GameEnvironment.Instance.SceneManager.LoadScreen("splashScreen");
 	}
 	

@@ -108,10 +108,10 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>The dialogue database: actors, items (and quests), locations, variables, conversations.</summary>
-    public class DialogueDatabase
+    /// <summary>The dialogue database: actors, items (and quests), locations, variables, conversations. An asset
+    /// (a UnityEngine.Object), so a copied prefab keeps referring to it.</summary>
+    public class DialogueDatabase : UnityEngine.Object
     {
-        public string name = string.Empty;
         public List<Actor> actors = new List<Actor>();
         public List<Item> items = new List<Item>();
         public List<Location> locations = new List<Location>();

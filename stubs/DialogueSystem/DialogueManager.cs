@@ -176,7 +176,10 @@ namespace PixelCrushers.DialogueSystem
         private bool waitingForContinue;
         private int token;
 
-        public static string CurrentLanguage { get; private set; }
+        private static string language;
+
+        /// <summary>The language set by SetLanguage; until then NGUI's current Localization.language.</summary>
+        public static string CurrentLanguage { get { return language ?? Localization.language ?? string.Empty; } }
 
         public static DialogueManager Instance
         {
@@ -199,7 +202,12 @@ namespace PixelCrushers.DialogueSystem
         /// <summary>The UI conversations go to: the one set here (tests), else the dialogueUI component.</summary>
         public static IDialogueUI DialogueUI
         {
-            get { return Instance == null ? null : instance.uiOverride ?? instance.dialogueUI as IDialogueUI; }
+            get
+            {
+                if (Instance == null) return null;
+                if (instance.uiOverride != null) return instance.uiOverride;
+                return instance.dialogueUI != null ? instance.dialogueUI as IDialogueUI : null;
+            }
             set { if (Instance != null) instance.uiOverride = value; }
         }
 
@@ -207,9 +215,13 @@ namespace PixelCrushers.DialogueSystem
         public static Conversation CurrentConversation { get { return IsConversationActive ? instance.conversation : null; } }
         public static DialogueEntry CurrentEntry { get { return IsConversationActive ? instance.currentEntry : null; } }
 
+        /// <summary>A new manager (a level scene) starts with no observers and follows NGUI's language until SetLanguage.</summary>
         void Awake()
         {
-            if (instance == null || instance == this) instance = this;
+            if (instance != null && instance != this) return;
+            instance = this;
+            observers.Clear();
+            language = null;
             Load();
         }
 
@@ -281,7 +293,7 @@ namespace PixelCrushers.DialogueSystem
         /// <summary>Fields named "&lt;field&gt; &lt;language&gt;" are used when present (e.g. "Dialogue Text EN").</summary>
         public static void SetLanguage(string language)
         {
-            CurrentLanguage = language ?? string.Empty;
+            DialogueManager.language = language ?? string.Empty;
         }
 
         /// <summary>The key's text in the current language (the table's first language when it has no such column); the key when missing.</summary>
@@ -290,7 +302,7 @@ namespace PixelCrushers.DialogueSystem
             if (Instance == null) return key;
             instance.Load();
             if (instance.textLanguages.Count == 0) return key;
-            string lang = instance.localizedText.ContainsKey(CurrentLanguage ?? string.Empty) ? CurrentLanguage : instance.textLanguages[0];
+            string lang = instance.localizedText.ContainsKey(CurrentLanguage) ? CurrentLanguage : instance.textLanguages[0];
             string text;
             return instance.localizedText.TryGetValue(lang, out Dictionary<string, string> table) && table.TryGetValue(key, out text) ? text : key;
         }

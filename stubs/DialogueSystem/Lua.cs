@@ -84,6 +84,14 @@ namespace PixelCrushers.DialogueSystem
         /// <summary>Throws the environment away: empty Actor, Item, Location, Variable tables and no statuses.</summary>
         public static void Reset()
         {
+            if (script == null)
+            {
+                // MoonSharp takes the UnityEngine types here for Unity and prints a failed attempt at loading Unity assets: keep it quiet.
+                System.IO.TextWriter output = Console.Out;
+                Console.SetOut(System.IO.TextWriter.Null);
+                try { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Script).TypeHandle); }
+                finally { Console.SetOut(output); }
+            }
             script = new Script(CoreModules.Preset_SoftSandbox);
             statuses.Clear();
             foreach (string table in new[] { "Actor", "Item", "Location", "Variable" })
@@ -122,10 +130,11 @@ namespace PixelCrushers.DialogueSystem
             {
                 return new Result(Environment.DoString(luaCode));
             }
-            catch (InterpreterException e)
+            catch (Exception e)
             {
                 if (allowExceptions) throw;
-                if (DialogueDebug.LogWarnings) UnityEngine.Debug.LogWarning("Dialogue System: Lua code '" + luaCode + "' threw exception '" + e.DecoratedMessage + "'");
+                string message = e is InterpreterException ? ((InterpreterException)e).DecoratedMessage ?? e.Message : e.Message;
+                if (DialogueDebug.LogWarnings) UnityEngine.Debug.LogWarning("Dialogue System: Lua code '" + luaCode + "' threw exception '" + message + "'");
                 return Result.NoValue;
             }
         }

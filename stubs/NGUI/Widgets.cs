@@ -184,7 +184,7 @@ public class SpringPosition : MonoBehaviour
 	void Update()
 	{
 		// Springs run in real time in NGUI, so a paused game (timeScale 0) still animates its UI.
-		float dt = 1f / 60f;
+		float dt = Time.unscaledDeltaTime;
 		Vector3 p = transform.localPosition;
 		p = Vector3.Lerp(p, target, 1f - Mathf.Exp(-strength * dt));
 		if ((p - target).magnitude < 0.01f) { transform.localPosition = target; enabled = false; }

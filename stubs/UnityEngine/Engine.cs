@@ -15,13 +15,10 @@ namespace UnityEngine
             get { return isEnabled; }
             set { if (isEnabled == value) return; isEnabled = value; Engine.Refresh(this); }
         }
-        public bool isActiveAndEnabled { get { return enabledState; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
@@ -31,41 +28,10 @@ namespace UnityEngine
             IEnumerator e = Messenger.Invoke(this, m, value) as IEnumerator;
             return e == null ? null : Engine.StartCoroutine(this, e, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in Engine.coroutines.ToArray()) if (c.owner == this && c.method == methodName) c.done = true;
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray()) if (c.owner == this && c.routine == routine) c.done = true;
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
-        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.StartCoroutine(this, InvokeLater(methodName, time, repeatRate), "\u0001" + methodName);
-        }
-        IEnumerator InvokeLater(string methodName, float time, float repeat)
-        {
-            float at = Time.time + time;
-            while (true)
-            {
-                while (Time.time < at) yield return null;
-                MethodInfo m = Messenger.Find(GetType(), methodName, 0);
-                if (m == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); yield break; }
-                Messenger.Invoke(this, m, null);
-                if (repeat <= 0f) yield break;
-                at += repeat;
-            }
-        }
-        public void CancelInvoke() { foreach (Coroutine c in Engine.coroutines.ToArray()) if (c.owner == this && c.method != null && c.method.StartsWith("\u0001")) c.done = true; }
-        public void CancelInvoke(string methodName) { StopCoroutine("\u0001" + methodName); }
-        public bool IsInvoking(string methodName) { return Engine.coroutines.Any(c => c.owner == this && !c.done && c.method == "\u0001" + methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -74,8 +40,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -92,28 +56,19 @@ namespace UnityEngine
         internal bool additive;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; }
         public AsyncOperation() { allowSceneActivation = true; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 
     public static class Time
     {
@@ -121,16 +76,11 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get { return FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
     }
 
-    /// <summary>The host's driver: what Unity's player loop and editor do.</summary>
+    // The host's driver: what Unity's player loop and editor do.
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -141,16 +91,12 @@ namespace UnityEngine
         static readonly List<string> sceneNames = new List<string>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
-        static readonly HashSet<long> touching = new HashSet<long>();
+        static Dictionary<long, KeyValuePair<Collider, Collider>> touching = new Dictionary<long, KeyValuePair<Collider, Collider>>();
         static int deferDepth;
         static string pendingLoad;
-        static bool pendingLoadAdditive;
-        internal static float levelLoadTime;
         internal static string loadedLevelName = "";
 
-        /// <summary>Raised after a scene's build action has run (argument: the scene name).</summary>
-        public static event Action<string> SceneLoaded;
-        /// <summary>When true, exceptions thrown by scripts propagate instead of being logged as errors.</summary>
+        // When true, exceptions thrown by scripts propagate instead of being logged as errors.
         public static bool RethrowExceptions;
 
         // ---------------------------------------------------------------- host API
@@ -159,8 +105,7 @@ namespace UnityEngine
             if (!scenes.ContainsKey(name)) sceneNames.Add(name);
             scenes[name] = build;
         }
-        public static IList<string> SceneNames { get { return sceneNames.AsReadOnly(); } }
-        /// <summary>Runs an action with the lifecycle deferred (Awake/OnEnable after it returns), as a scene build does.</summary>
+        // Runs an action with the lifecycle deferred (Awake/OnEnable after it returns), as a scene build does.
         public static void Deferred(Action build)
         {
             deferDepth++;
@@ -183,9 +128,9 @@ namespace UnityEngine
             foreach (GameObject g in Resources.AssetObjects()) Kill(g);
             objects.Clear(); coroutines.Clear(); startQueue.Clear(); destroyQueue.Clear(); pending.Clear();
             sceneNames.Clear(); scenes.Clear(); asyncLoads.Clear(); touching.Clear();
-            deferDepth = 0; pendingLoad = null; loadedLevelName = ""; levelLoadTime = 0f;
+            deferDepth = 0; pendingLoad = null; loadedLevelName = "";
             Resources.Clear(); GUILayout.ClearClicks();
-            Time.time = 0f; Time.deltaTime = 0f; Time.timeScale = 1f; Time.frameCount = 0; Time.realtimeSinceStartup = 0f;
+            Time.time = 0f; Time.deltaTime = 0f; Time.timeScale = 1f; Time.frameCount = 0;
             Screen.Reset(); PlayerPrefs.Load(null);
         }
         static void Kill(GameObject g)
@@ -199,7 +144,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.deltaTime = Time.FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.realtimeSinceStartup += Time.FrameTime;
 
             foreach (Behaviour b in startQueue.ToArray())
             {
@@ -213,7 +157,6 @@ namespace UnityEngine
             foreach (Behaviour b in Running()) if (b.enabledState && !b.destroyed) Call(b, "Update");
             foreach (Coroutine c in coroutines.ToArray()) Resume(c);
             coroutines.RemoveAll(c => c.done);
-            foreach (Behaviour b in Running()) if (b.enabledState && !b.destroyed) Call(b, "LateUpdate");
             foreach (NavMeshAgent a in LiveComponents<NavMeshAgent>()) if (a.enabledState) a.Move(Time.deltaTime);
             CheckTriggers();
             GUILayout.BeginFrame();
@@ -243,24 +186,23 @@ namespace UnityEngine
             }
             if (pendingLoad != null)
             {
-                string s = pendingLoad; pendingLoad = null;
-                BuildScene(s, pendingLoadAdditive);
+                string s = pendingLoad;
+                pendingLoad = null;
+                BuildScene(s, false);
             }
         }
 
         // ---------------------------------------------------------------- scenes
         internal static string SceneName(int index) { return index >= 0 && index < sceneNames.Count ? sceneNames[index] : null; }
-        internal static int SceneIndex(string name) { return sceneNames.IndexOf(name); }
         static bool CheckScene(string name)
         {
             if (name != null && scenes.ContainsKey(name)) return true;
             Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
             return false;
         }
-        internal static void LoadLevel(string name, bool additive)
+        internal static void LoadLevel(string name)
         {
-            if (!CheckScene(name)) return;
-            pendingLoad = name; pendingLoadAdditive = additive;
+            if (CheckScene(name)) pendingLoad = name;
         }
         internal static AsyncOperation LoadLevelAsync(string name, bool additive)
         {
@@ -276,13 +218,8 @@ namespace UnityEngine
                 foreach (GameObject g in LiveObjects())
                     if (!g.destroyed && g.tr.parentTr == null && !g.keepOnLoad) DestroyNow(g);
                 loadedLevelName = name;
-                levelLoadTime = Time.time;
             }
             Deferred(scenes[name]);
-            if (!additive)
-                foreach (GameObject g in LiveObjects())
-                    if (g.activeInHierarchy) Messenger.Send(g, "OnLevelWasLoaded", SceneIndex(name));
-            if (SceneLoaded != null) SceneLoaded(name);
         }
 
         // ---------------------------------------------------------------- objects
@@ -463,26 +400,19 @@ namespace UnityEngine
         static void CheckTriggers()
         {
             List<Collider> cols = LiveComponents<Collider>().Where(c => c.enabled).ToList();
-            HashSet<long> now = new HashSet<long>();
-            List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
+            HashSet<long> live = new HashSet<long>();
+            Dictionary<long, KeyValuePair<Collider, Collider>> now = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider a = cols[i], b = cols[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
-                    if (!a.bounds.Intersects(b.bounds)) continue;
                     long key = PairKey(a, b);
-                    now.Add(key);
-                    if (!touching.Contains(key)) entered.Add(new KeyValuePair<Collider, Collider>(a, b));
+                    live.Add(key);
+                    if ((a.isTrigger || b.isTrigger) && a.bounds.Intersects(b.bounds)) now[key] = new KeyValuePair<Collider, Collider>(a, b);
                 }
-            Dictionary<long, KeyValuePair<Collider, Collider>> live = new Dictionary<long, KeyValuePair<Collider, Collider>>();
-            for (int i = 0; i < cols.Count; i++)
-                for (int j = i + 1; j < cols.Count; j++) live[PairKey(cols[i], cols[j])] = new KeyValuePair<Collider, Collider>(cols[i], cols[j]);
-            List<KeyValuePair<Collider, Collider>> exited = new List<KeyValuePair<Collider, Collider>>();
-            foreach (long k in touching)
-                if (!now.Contains(k) && live.ContainsKey(k)) exited.Add(live[k]);
-            touching.Clear();
-            touching.UnionWith(now);
+            List<KeyValuePair<Collider, Collider>> entered = now.Where(p => !touching.ContainsKey(p.Key)).Select(p => p.Value).ToList();
+            List<KeyValuePair<Collider, Collider>> exited = touching.Where(p => !now.ContainsKey(p.Key) && live.Contains(p.Key)).Select(p => p.Value).ToList();
+            touching = now;
             foreach (KeyValuePair<Collider, Collider> p in entered) { TriggerMsg(p.Key, p.Value, "OnTriggerEnter"); TriggerMsg(p.Value, p.Key, "OnTriggerEnter"); }
             foreach (KeyValuePair<Collider, Collider> p in exited) { TriggerMsg(p.Key, p.Value, "OnTriggerExit"); TriggerMsg(p.Value, p.Key, "OnTriggerExit"); }
         }
@@ -500,7 +430,7 @@ namespace UnityEngine
     // Instantiate: a deep copy following Unity's serialization rules, re-pointing references inside the copy.
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original is Component ? ((Component)original).go : null);
@@ -519,8 +449,6 @@ namespace UnityEngine
                 root = CopyTree(srcGo.tr, null, map, pairs).go;
                 foreach (KeyValuePair<Component, Component> p in pairs) CopyFields(p.Key, p.Value, p.Key.GetType(), map, 0);
                 root.name = srcGo.name + "(Clone)";
-                if (pos.HasValue) root.tr.position = pos.Value;
-                if (rot.HasValue) root.tr.rotation = rot.Value;
             });
             return (Object)map[original];
         }
@@ -549,8 +477,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
-                // The stand-in libraries (this assembly) keep their serialized state in private fields without the
-                // [SerializeField] their real versions carry: copy all their serializable fields.
+                // The stand-in libraries (this assembly) keep serialized state in private fields: copy them all.
                 bool standIn = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -14,15 +14,8 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isSupported { get { return false; } }
-        public static bool isInitialized { get; private set; }
         public static bool allowPrecache { get; set; }
-        public static bool isShowing { get { return false; } }
-        public static void Initialize(string appId) { Initialize(appId, false); }
-        public static void Initialize(string appId, bool testMode) { isInitialized = true; }
-        public static bool IsReady() { return false; }
-        public static bool IsReady(string zoneId) { return false; }
-        public static void Show() { Show(null, null); }
-        public static void Show(string zoneId) { Show(zoneId, null); }
+        public static void Initialize(string appId, bool testMode) { }
         public static void Show(string zoneId, ShowOptions options)
         {
             if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Failed);
