@@ -26,8 +26,21 @@ public static class GameHost
 		Engine.Run(1f);
 	}
 
-	/// <summary>Runs one command line; false when the host should stop.</summary>
+	/// <summary>Runs one command line; false when the host should stop. A mistyped line is reported.</summary>
 	public static bool Execute(string line)
+	{
+		try
+		{
+			return Run(line);
+		}
+		catch (ArgumentException e)
+		{
+			Console.WriteLine(e.Message);
+			return true;
+		}
+	}
+
+	private static bool Run(string line)
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return true;
