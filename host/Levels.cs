@@ -268,6 +268,13 @@ public static partial class Scenes
 		GameObject tele = Obj("tele", salon.gameObject, new Vector3(-3f, 1f, 4.5f));
 		tele.AddComponent<MeshRenderer>();
 		tele.AddComponent<TVScreenMaterial>();
+		// On the way to the kitchen door the camera switches to the door's path.
+		GameObject trigger = Obj("cameraSwitch", salon.gameObject, new Vector3(2.5f, 1f, 4f));
+		BoxCollider box = trigger.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(1f, 2f, 2f);
+		CameraSwitchTrigger cameraSwitch = trigger.AddComponent<CameraSwitchTrigger>();
+		cameraSwitch.pathAnimator = Obj("cameraPathPorte", salon.gameObject, new Vector3(4f, 3f, -5f)).AddComponent<CameraPathAnimator>();
 	}
 
 	private static void BuildCuisine()

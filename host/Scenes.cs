@@ -101,7 +101,6 @@ public static partial class Scenes
 	{
 		Obj("StartScene", null).AddComponent<StartScene>();
 		AudioManager audio = Obj("AudioManager", null).AddComponent<AudioManager>();
-		audio.gameObject.AddComponent<AudioSource>();
 		// Each clip is named after the field that holds it.
 		foreach (FieldInfo field in typeof(AudioManager).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
 		{

@@ -47,3 +47,20 @@ public sealed class Play
 		return writer.ToString();
 	}
 }
+
+public static class Plays
+{
+	/// <summary>A new game, into the first level and through the intro's two lines.</summary>
+	public static Play InLevel()
+	{
+		Play play = new Play();
+		play.Do("click boutonJouer", "click boutonNouvellePartie", "wait 3", "click continueButton", "click continueButton");
+		return play;
+	}
+
+	/// <summary>The component of that type on the active object of that name.</summary>
+	public static T Get<T>(string name) where T : UnityEngine.Component
+	{
+		return GameHost.Find(name).GetComponent<T>();
+	}
+}
