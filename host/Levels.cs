@@ -181,6 +181,7 @@ public static partial class Scenes
 		menu.levelObjective = Label("levelObjective", pause, "");
 		menu.menuReglages = Add<UIPanel>("menuReglages", go);
 		menu.menuReglagesBoutonRetours = Button("menuReglagesBoutonRetours", menu.menuReglages.gameObject);
+		AddSettings(menu.menuReglages.gameObject);
 		pause.SetActive(false);
 		menu.menuReglages.gameObject.SetActive(false);
 		return menu;
