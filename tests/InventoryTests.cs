@@ -1,0 +1,160 @@
+using UnityEngine;
+using PixelCrushers.DialogueSystem;
+using Xunit;
+
+/// <summary>Picking, using, the inventory, drag and drop and crafting (issue: inventory).</summary>
+public class InventoryTests
+{
+	private static InventoryManager Inventory { get { return InventoryManager.GetInstance(); } }
+
+	private static void Give(string item)
+	{
+		Inventory.addToCurrentPlayerInventory(item, Resources.Load("Prefabs/items/" + item + "2D") as GameObject);
+	}
+
+	[Fact]
+	public void ClickPicksAnItemOrUsesIt()
+	{
+		Play play = Plays.InLevel();
+		PickObject ficelle = Plays.Get<PickObject>("ficelle");
+		string picked = play.Do("click ficelle");
+		Assert.Contains("[audio] onItemAddedToInventory", picked);
+		Assert.Equal("Angelo", DialogueLua.GetItemField("ficelle", "inInventory").AsString);
+		Assert.False(ficelle.gameObject.activeSelf);
+		Assert.DoesNotContain(ficelle, World.GetInstance().getRoomByName("Salon").registeredItems.ToArray());
+		Assert.True(ficelle.indication.removed);
+		Assert.True(Plays.Get<UISprite>("newItemIndicator").enabled);
+
+		DialogueManager.StartConversation("OUTRO");
+		Assert.DoesNotContain("pick bouton", play.Do("click bouton"));
+		play.Do("click continueButton");
+
+		string used = play.Do("click lampe");
+		LevelTests.InOrder(used, "use lampe", "use animation : lampe off", "OnUse", "LEVELPROGRESS : Failure");
+	}
+
+	[Fact]
+	public void InventoryPanelOpensClosesAndFollowsTheCurrentCharacter()
+	{
+		Play play = Plays.InLevel();
+		play.Do("click ficelle", "click baton", "wait 2", "click continueButton");
+		string opened = play.Do("click inventoryButton", "look");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(opened, "onInventoryOpen"));
+		Assert.Contains("button baton2D(Clone)", opened);
+		Assert.DoesNotContain("button inventoryButton", opened);
+		Assert.True(Plays.Get<UIButton>("inventoryCloseButton").enabled);
+		Assert.Contains("[audio] onInventoryClose", play.Do("click inventoryCloseButton"));
+		Assert.Equal(0f, Plays.Get<UIWidget>("inventoryContainer").alpha);
+
+		play.Do("click inventoryButton", "drag ficelle2D LolaButton", "click LolaButton");
+		Assert.Equal("Lola", Inventory.currentPlayer);
+		Assert.Equal(0f, Plays.Get<UIWidget>("inventoryContainer").alpha);
+		Assert.True(Plays.Get<UISprite>("LolaIconOn").enabled);
+		Assert.False(Plays.Get<UISprite>("AngeloIconOn").enabled);
+		string lolas = play.Do("click inventoryButton", "look");
+		Assert.Contains("button ficelle2D(Clone)", lolas);
+		Assert.DoesNotContain("baton2D", lolas);
+
+		play.Do("click AngeloButton", "click VictorButton");
+		Assert.Equal("Angelo", Inventory.currentPlayer);
+	}
+
+	[Fact]
+	public void DraggedButtonsGoToAvatarsNpcsAndDropZonesOrComeBack()
+	{
+		Play play = Plays.InLevel();
+		Give("bouton");
+		Give("canne");
+		play.Do("click inventoryButton");
+		string refused = play.Do("drag bouton2D Papi");
+		Assert.Contains("cancel drop (target avatar do not require item) : bouton", refused);
+		Assert.Contains("[audio] onItemBackToInventory", refused);
+		Assert.Equal("Angelo", DialogueLua.GetItemField("bouton", "inInventory").AsString);
+
+		DialogueLua.SetVariable("Conversant", "");
+		string given = play.Do("drag canne2D Papi", "wait 2", "look");
+		Assert.Contains("Talking to Papi", given);
+		Assert.Equal("Papi", DialogueLua.GetItemField("canne", "inInventory").AsString);
+		Assert.Contains("label subtitleLine: Merci pour la canne", given);
+		play.Do("click continueButton", "click response1", "click continueButton", "wait 2");
+
+		Give("ficelle");
+		play.Do("click inventoryButton");
+		Assert.Contains("Angelo : Il faut la clé", play.Do("drag ficelle2D serrure"));
+		Assert.Contains("backInInventory", play.Do("drag ficelle2D inventoryContainer"));
+		Assert.NotNull(GameHost.Find("inventoryGrid/ficelle2D"));
+
+		string dropped = play.Do("drag cle2D serrure");
+		Assert.Contains("droping/using (required) item : cle", dropped);
+		Assert.Contains("LEVELPROGRESS : Success", dropped);
+		Assert.Equal(string.Empty, DialogueLua.GetItemField("cle", "inInventory").AsString);
+	}
+
+	[Fact]
+	public void DropZoneFlipsItsStateAndRunsItsTrigger()
+	{
+		Play play = Plays.InLevel();
+		Give("cle");
+		DropZone serrure = Plays.Get<DropZone>("serrure");
+		GameObject opened = serrure.state_on;
+		Assert.False(opened.activeSelf);
+		Inventory.dropItem(Inventory.getItemFromInventory("cle", "Angelo"), serrure, null);
+		Assert.True(opened.activeSelf);
+		Assert.False(serrure.state_off.activeSelf);
+		Assert.True(serrure.dropSuccess);
+		Assert.True(DialogueManager.IsConversationActive);
+	}
+
+	[Fact]
+	public void CraftingSucceedsFailsAndSwaps()
+	{
+		Play play = Plays.InLevel();
+		play.Do("click ficelle", "click bouton", "click baton", "wait 2", "click continueButton", "click inventoryButton");
+		string opening = play.Do("drag ficelle2D baton2D");
+		Assert.Contains("new recipe : canne", opening);
+		LevelTests.InOrder(opening, "[audio] onCraftSuccess", "[audio] onItemAddedToInventory");
+		Assert.Equal("Angelo", DialogueLua.GetItemField("canne", "inInventory").AsString);
+		Assert.Equal(string.Empty, DialogueLua.GetItemField("ficelle", "inInventory").AsString);
+		Assert.Equal(string.Empty, DialogueLua.GetItemField("baton", "inInventory").AsString);
+		Assert.Equal(0, GameHost.Find("craftContainer").transform.childCount);
+
+		// bouton is in no recipe, but ficelle is: the recipe opens and fails.
+		Play failing = Plays.InLevel();
+		failing.Do("click ficelle", "click bouton", "wait 2", "click inventoryButton");
+		string failure = failing.Do("drag bouton2D ficelle2D", "wait 3");
+		Assert.Contains("new recipe : canne", failure);
+		Assert.Contains("[audio] onCraftFailure", failure);
+		Assert.NotNull(GameHost.Find("inventoryGrid/bouton2D"));
+		Assert.NotNull(GameHost.Find("inventoryGrid/ficelle2D"));
+
+		// Two buttons in the panel trade places and the recipe is checked again.
+		failing.Do("drag bouton2D ficelle2D");
+		string swap = failing.Do("drag bouton2D ficelle2D");
+		Assert.DoesNotContain("new recipe", swap);
+		Assert.Contains("[audio] onCraftFailure", swap);
+	}
+
+	[Fact]
+	public void HandOverRules()
+	{
+		Play play = Plays.InLevel();
+		Give("bouton");
+		Give("ficelle");
+		play.Do("click inventoryButton");
+		// Giving to the owner only uses the item.
+		Assert.Contains("usingbouton on Angelo", play.Do("drag bouton2D AngeloButton"));
+		Assert.Equal("Angelo", DialogueLua.GetItemField("bouton", "inInventory").AsString);
+		// An NPC takes only what it needs to find; a child takes anything.
+		Assert.False(Inventory.isObjectTransferable("bouton", "Papi"));
+		Assert.True(Inventory.isObjectTransferable("canne", "Papi"));
+		Assert.True(Inventory.isObjectTransferable("bouton", "Lola"));
+		// A drop zone on an avatar keeps its state on the avatar.
+		DropZone onLola = GameHost.Find("Lola").AddComponent<DropZone>();
+		play.Do("wait 0.1");
+		onLola.currentState = true;
+		Assert.True(Plays.Get<GameAvatar>("Lola").isOff);
+		// A zone with no required item takes anything.
+		Plays.Get<DropZone>("serrure").requiredItem = null;
+		Assert.Contains("droping/using (not required) item : ficelle", play.Do("drag ficelle2D serrure"));
+	}
+}
