@@ -33,9 +33,9 @@ public static class GameHost
 		{
 			return Run(line);
 		}
-		catch (ArgumentException e)
+		catch (Exception e)
 		{
-			Console.WriteLine(e.Message);
+			Console.WriteLine(e.GetType().Name + ": " + e.Message);
 			return true;
 		}
 	}
@@ -242,10 +242,10 @@ public static class GameHost
 	private static string Format(object value)
 	{
 		if (value == null) return "null";
+		if (value is Material) return "color " + ((Material)value).color;
 		Object unityObject = value as Object;
 		if ((object)unityObject != null) return unityObject == null ? "null (destroyed)" : unityObject.name;
 		if (value is string) return "\"" + value + "\"";
-		if (value is Material) return "color " + ((Material)value).color;
 		PropertyInfo fsmValue = value.GetType().Namespace == "HutongGames.PlayMaker" ? value.GetType().GetProperty("Value") : null;
 		if (fsmValue != null) return Format(fsmValue.GetValue(value, null));
 		if (value is IEnumerable && !(value is string)) return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Format)) + "]";

@@ -1,9 +1,7 @@
 // Stand-in for the WRP Android video player plug-in (a device plug-in, not rebuilt): prints the video and reports it played.
 using System;
 
-/// <summary>
-/// No device here: PlayVideo prints "[video] ID" and the video counts as played to its end at once.
-/// </summary>
+/// <summary>No device here: PlayVideo prints "[video] ID" and the video counts as played to its end at once.</summary>
 public class WRPAndroidVideoPlayerBinding
 {
 	public static readonly WRPAndroidVideoPlayerBinding instance = new WRPAndroidVideoPlayerBinding();
@@ -12,19 +10,12 @@ public class WRPAndroidVideoPlayerBinding
 	public static event Action onVideoEndBySkipEvent;
 	public static event Action onVideoEndByMinimizeEvent;
 
-	private float skipButtonX, skipButtonY;
-
-	/// <summary>Where the skip button would be drawn over the video.</summary>
-	public void addSkipButton(float x, float y)
-	{
-		skipButtonX = x;
-		skipButtonY = y;
-	}
+	/// <summary>The skip button is drawn over the video on a device: nothing to draw here.</summary>
+	public void addSkipButton(float x, float y) { }
 
 	public void PlayVideo(string videoID)
 	{
 		Console.WriteLine("[video] " + videoID);
-		Action complete = onVideoPlaybackCompleteEvent;
-		if (complete != null) complete();
+		if (onVideoPlaybackCompleteEvent != null) onVideoPlaybackCompleteEvent();
 	}
 }

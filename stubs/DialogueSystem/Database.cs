@@ -1,11 +1,6 @@
 // Stand-in for the Dialogue System (asset store dialogue library): the dialogue database, read from plain JSON.
-//
-// JSON: {"actors":[{"id":1,"isPlayer":true,"Name":"Angelo",...fields}], "items":[{"Name":"cle",...fields}], "locations":[...],
-//   "variables":{"name":value}, "conversations":[{"id":1,"Title":"T","actor":"Angelo","conversant":"Papi","entries":[
-//   {"id":0,"Title":"START","links":[1]}, {"id":1,"actor":"Papi","condition":"lua","script":"lua","isGroup":false,"links":[2,3],
-//   "Dialogue Text":"...","Dialogue Text EN":"...","Video File":"...",...fields}]}]}
-// Keys other than id/isPlayer/actor/conversant/condition/script/isGroup/links/entries are fields (text, bool or number);
-// "<field> <LANG>" is that field's text in language LANG (see DialogueManager.SetLanguage).
+// JSON: "actors", "items", "locations" (lists of fields), "variables" {name: value}, "conversations" with "entries"
+// (entry 0 is START; "actor", "condition", "script", "links"). Other keys are fields; "<field> <LANG>" is its translation.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,7 +8,7 @@ using System.Text.Json;
 
 namespace PixelCrushers.DialogueSystem
 {
-    /// <summary>A named record with free fields (Actor, Item, Location, Variable, Conversation, DialogueEntry).</summary>
+    /// <summary>A record with free fields.</summary>
     public class Asset
     {
         public int id;
@@ -31,7 +26,7 @@ namespace PixelCrushers.DialogueSystem
             return v.ToString();
         }
 
-        /// <summary>The field in the current language ("Dialogue Text EN") when present and not empty, else the field.</summary>
+        /// <summary>The field in the current language ("Dialogue Text EN") when not empty, else the field.</summary>
         public string LocalizedField(string name)
         {
             string lang = DialogueManager.CurrentLanguage;
@@ -72,13 +67,13 @@ namespace PixelCrushers.DialogueSystem
 
     public class Link
     {
-        public int originConversationID, originDialogueID, destinationConversationID, destinationDialogueID;
+        public int destinationDialogueID;
     }
 
     public class DialogueEntry : Asset
     {
         public int conversationID;
-        public int ActorID, ConversantID;
+        public int ActorID;
         public bool isGroup;
         public string conditionsString = string.Empty;
         public string userScript = string.Empty;
@@ -86,21 +81,17 @@ namespace PixelCrushers.DialogueSystem
 
         public string Title { get { return LocalizedField("Title"); } set { SetLocalizedField("Title", value); } }
         public string DialogueText { get { return LocalizedField("Dialogue Text"); } set { SetLocalizedField("Dialogue Text", value); } }
-        public string MenuText { get { return LocalizedField("Menu Text"); } set { SetLocalizedField("Menu Text", value); } }
         public string SubtitleText { get { return DialogueText; } }
-        public string ResponseButtonText { get { string m = MenuText; return m != string.Empty ? m : DialogueText; } }
-        public string VideoFile { get { return LocalizedField("Video File"); } set { fields["Video File"] = value; } }
-        public string Sequence { get { return Field("Sequence"); } set { fields["Sequence"] = value; } }
-        public string ResponseMenuSequence { get { return Field("Response Menu Sequence"); } }
-        public bool HasResponseMenuSequence() { return ResponseMenuSequence.Trim() != string.Empty; }
+        public string VideoFile { get { return LocalizedField("Video File"); } }
+        public string Sequence { get { return Field("Sequence"); } }
+        public bool HasResponseMenuSequence() { return Field("Response Menu Sequence").Trim() != string.Empty; }
     }
 
     public class Conversation : Asset
     {
-        public int ActorID, ConversantID;
         public List<DialogueEntry> dialogueEntries = new List<DialogueEntry>();
 
-        public string Title { get { return Field("Title"); } set { fields["Title"] = value; } }
+        public string Title { get { return Field("Title"); } }
 
         public DialogueEntry GetDialogueEntry(int entryID)
         {
@@ -108,8 +99,7 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>The dialogue database: actors, items (and quests), locations, variables, conversations. An asset
-    /// (a UnityEngine.Object), so a copied prefab keeps referring to it.</summary>
+    /// <summary>The dialogue database; an asset (a UnityEngine.Object), so a copied prefab keeps referring to it.</summary>
     public class DialogueDatabase : UnityEngine.Object
     {
         public List<Actor> actors = new List<Actor>();
@@ -121,22 +111,13 @@ namespace PixelCrushers.DialogueSystem
         public Conversation GetConversation(string title) { return conversations.Find(c => c.Title == title); }
         public Conversation GetConversation(int id) { return conversations.Find(c => c.id == id); }
         public Actor GetActor(int id) { return actors.Find(a => a.id == id); }
-        public Actor GetActor(string name) { return actors.Find(a => a.Name == name); }
-        public Item GetItem(string name) { return items.Find(i => i.Name == name); }
-        public Location GetLocation(string name) { return locations.Find(l => l.Name == name); }
 
         public static DialogueDatabase FromTextAsset(UnityEngine.TextAsset asset)
         {
             if (asset == null) return null;
-            DialogueDatabase db = FromJson(asset.text);
-            db.name = asset.name;
-            return db;
-        }
-
-        public static DialogueDatabase FromJson(string json)
-        {
             DialogueDatabase db = new DialogueDatabase();
-            using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+            db.name = asset.name;
+            using (JsonDocument doc = JsonDocument.Parse(asset.text, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
             {
                 JsonElement root = doc.RootElement;
                 foreach (JsonElement e in Array(root, "actors"))
@@ -157,19 +138,16 @@ namespace PixelCrushers.DialogueSystem
                 foreach (JsonElement c in Array(root, "conversations"))
                 {
                     Conversation conv = Read(new Conversation(), c, db.conversations.Count + 1);
-                    conv.ActorID = db.ActorRef(c, "actor", 0);
-                    conv.ConversantID = db.ActorRef(c, "conversant", 0);
+                    int convActorID = db.ActorRef(c, 0);
                     foreach (JsonElement e in Array(c, "entries"))
                     {
                         DialogueEntry entry = Read(new DialogueEntry(), e, conv.dialogueEntries.Count);
                         entry.conversationID = conv.id;
-                        entry.ActorID = db.ActorRef(e, "actor", conv.ActorID);
-                        entry.ConversantID = db.ActorRef(e, "conversant", conv.ConversantID);
+                        entry.ActorID = db.ActorRef(e, convActorID);
                         entry.conditionsString = Text(e, "condition");
                         entry.userScript = Text(e, "script");
-                        entry.isGroup = e.TryGetProperty("isGroup", out JsonElement g) && g.ValueKind == JsonValueKind.True;
                         foreach (JsonElement l in Array(e, "links"))
-                            entry.outgoingLinks.Add(new Link { originConversationID = conv.id, originDialogueID = entry.id, destinationConversationID = conv.id, destinationDialogueID = l.GetInt32() });
+                            entry.outgoingLinks.Add(new Link { destinationDialogueID = l.GetInt32() });
                         conv.dialogueEntries.Add(entry);
                     }
                     db.conversations.Add(conv);
@@ -178,7 +156,7 @@ namespace PixelCrushers.DialogueSystem
             return db;
         }
 
-        private static readonly HashSet<string> structure = new HashSet<string> { "id", "isPlayer", "actor", "conversant", "condition", "script", "isGroup", "links", "entries" };
+        private static readonly HashSet<string> structure = new HashSet<string> { "id", "isPlayer", "actor", "conversant", "condition", "script", "links", "entries" };
 
         private static T Read<T>(T asset, JsonElement e, int defaultId) where T : Asset
         {
@@ -188,11 +166,10 @@ namespace PixelCrushers.DialogueSystem
             return asset;
         }
 
-        private int ActorRef(JsonElement e, string key, int fallback)
+        private int ActorRef(JsonElement e, int fallback)
         {
-            if (!e.TryGetProperty(key, out JsonElement v)) return fallback;
-            if (v.ValueKind == JsonValueKind.Number) return v.GetInt32();
-            Actor a = GetActor(v.GetString());
+            if (!e.TryGetProperty("actor", out JsonElement v)) return fallback;
+            Actor a = actors.Find(x => x.Name == v.GetString());
             if (a == null) throw new FormatException("Dialogue database: unknown actor '" + v.GetString() + "'");
             return a.id;
         }

@@ -6,12 +6,10 @@ using MoonSharp.Interpreter;
 
 namespace PixelCrushers.DialogueSystem
 {
-    /// <summary>Logging switches; LogInfo echoes every Lua call.</summary>
+    /// <summary>LogInfo echoes every Lua call and conversation start and end.</summary>
     public static class DialogueDebug
     {
         public static bool LogInfo = false;
-        public static bool LogWarnings = true;
-        public static bool LogErrors = true;
     }
 
     /// <summary>The Lua environment shared by every conversation.</summary>
@@ -27,7 +25,6 @@ namespace PixelCrushers.DialogueSystem
             public bool HasReturnValue { get { return value != null && !value.IsNil(); } }
             public bool IsString { get { return HasReturnValue && value.Type == DataType.String; } }
             public bool IsBool { get { return HasReturnValue && value.Type == DataType.Boolean; } }
-            public bool IsNumber { get { return HasReturnValue && value.Type == DataType.Number; } }
 
             public string AsString
             {
@@ -40,32 +37,7 @@ namespace PixelCrushers.DialogueSystem
                 }
             }
 
-            public bool AsBool
-            {
-                get
-                {
-                    if (!HasReturnValue) return false;
-                    if (value.Type == DataType.Boolean) return value.Boolean;
-                    if (value.Type == DataType.Number) return value.Number != 0;
-                    return string.Equals(AsString.Trim(), "true", StringComparison.OrdinalIgnoreCase) || AsString.Trim() == "1";
-                }
-            }
-
-            public float AsFloat
-            {
-                get
-                {
-                    if (!HasReturnValue) return 0;
-                    if (value.Type == DataType.Number) return (float)value.Number;
-                    if (value.Type == DataType.Boolean) return value.Boolean ? 1 : 0;
-                    float f;
-                    return float.TryParse(AsString, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0;
-                }
-            }
-
-            public int AsInt { get { return (int)Math.Round(AsFloat); } }
-
-            public override string ToString() { return AsString; }
+            public bool AsBool { get { return IsBool && value.Boolean; } }
         }
 
         private static Script script;
@@ -112,17 +84,12 @@ namespace PixelCrushers.DialogueSystem
 
         private static string AssetKey(DynValue v)
         {
-            if (v == null || v.IsNil()) return string.Empty;
-            if (v.Type == DataType.Table)
-            {
-                DynValue name = v.Table.Get("Name");
-                return name.IsNil() ? "#" + v.Table.GetHashCode() : name.CastToString();
-            }
+            if (v.Type == DataType.Table) v = v.Table.Get("Name");
             return v.CastToString() ?? string.Empty;
         }
 
-        /// <summary>Runs Lua code; a Lua error is logged and gives a Result with no value (or throws when allowExceptions).</summary>
-        public static Result Run(string luaCode, bool debug = false, bool allowExceptions = false)
+        /// <summary>Runs Lua code; a Lua error is logged and gives a Result with no value.</summary>
+        public static Result Run(string luaCode, bool debug = false)
         {
             if (string.IsNullOrEmpty(luaCode)) return Result.NoValue;
             if (debug) UnityEngine.Debug.Log("Dialogue System: Lua(" + luaCode + ")");
@@ -132,18 +99,17 @@ namespace PixelCrushers.DialogueSystem
             }
             catch (Exception e)
             {
-                if (allowExceptions) throw;
                 string message = e is InterpreterException ? ((InterpreterException)e).DecoratedMessage ?? e.Message : e.Message;
-                if (DialogueDebug.LogWarnings) UnityEngine.Debug.LogWarning("Dialogue System: Lua code '" + luaCode + "' threw exception '" + message + "'");
+                UnityEngine.Debug.LogWarning("Dialogue System: Lua code '" + luaCode + "' threw exception '" + message + "'");
                 return Result.NoValue;
             }
         }
 
         /// <summary>True when the condition is empty or evaluates to a Lua true value; false on an error.</summary>
-        public static bool IsTrue(string luaCondition, bool debug = false, bool allowExceptions = false)
+        public static bool IsTrue(string luaCondition)
         {
             if (string.IsNullOrEmpty(luaCondition) || luaCondition.Trim().Length == 0) return true;
-            Result r = Run("return (" + luaCondition + ")", debug, allowExceptions);
+            Result r = Run("return (" + luaCondition + ")");
             return r.HasReturnValue && !(r.IsBool && !r.AsBool);
         }
 
@@ -179,7 +145,6 @@ namespace PixelCrushers.DialogueSystem
         public static Lua.Result GetItemField(string item, string field) { return GetTableField("Item", item, field); }
         public static void SetItemField(string item, string field, object value) { SetTableField("Item", item, field, value); }
         public static Lua.Result GetQuestField(string quest, string field) { return GetTableField("Item", quest, field); }
-        public static void SetQuestField(string quest, string field, object value) { SetTableField("Item", quest, field, value); }
         public static Lua.Result GetLocationField(string location, string field) { return GetTableField("Location", location, field); }
         public static void SetLocationField(string location, string field, object value) { SetTableField("Location", location, field, value); }
 
@@ -216,13 +181,7 @@ namespace PixelCrushers.DialogueSystem
 
         private static Table TableOf(string name)
         {
-            DynValue t = Lua.Environment.Globals.Get(name);
-            if (t.Type != DataType.Table)
-            {
-                t = DynValue.NewTable(Lua.Environment);
-                Lua.Environment.Globals[name] = t;
-            }
-            return t.Table;
+            return Lua.Environment.Globals.Get(name).Table;
         }
 
         /// <summary>Puts a database's actors, items, locations and variables into a fresh Lua environment.</summary>

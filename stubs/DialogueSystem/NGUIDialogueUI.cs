@@ -44,17 +44,13 @@ namespace PixelCrushers.DialogueSystem.NGUI
         public UILabel line;
         public UILabel portraitName;
 
-        public override void SetActive(bool value)
-        {
-            if (panel != null) SetObjectActive(panel, value);
-            else { SetObjectActive(line, value); SetObjectActive(portraitName, value); }
-        }
+        public override void SetActive(bool value) { SetObjectActive(panel, value); }
 
         public void ShowSubtitle(Subtitle subtitle)
         {
             Show();
-            if (line != null) line.text = subtitle == null ? string.Empty : subtitle.formattedText.text;
-            if (portraitName != null) portraitName.text = subtitle == null || subtitle.speakerInfo == null ? string.Empty : subtitle.speakerInfo.Name;
+            if (line != null) line.text = subtitle.formattedText.text;
+            if (portraitName != null) portraitName.text = subtitle.speakerInfo.Name;
         }
     }
 
@@ -82,7 +78,6 @@ namespace PixelCrushers.DialogueSystem.NGUI
                 if (!used) continue;
                 UILabel label = buttons[i].GetComponentInChildren<UILabel>();
                 if (label != null) label.text = responses[i].formattedText.text;
-                buttons[i].isEnabled = responses[i].enabled;
             }
         }
     }
@@ -110,18 +105,10 @@ namespace PixelCrushers.DialogueSystem.NGUI
         public UIPanel panel;
         public UILabel line;
 
-        public override void SetActive(bool value)
-        {
-            SetObjectActive(panel, value);
-            SetObjectActive(line, value);
-        }
+        public override void SetActive(bool value) { SetObjectActive(panel, value); }
     }
 
-    /// <summary>
-    /// The Dialogue System's NGUI dialogue UI. The host fills dialogue (panel, npcSubtitle/pcSubtitle, responseMenu.buttons),
-    /// alert, continueButton and optionally uiRoot. Start wires continueButton to DialogueManager.OnContinue and
-    /// responseMenu.buttons[i] to DialogueManager.ChooseResponse(i).
-    /// </summary>
+    /// <summary>The NGUI dialogue UI; Start wires continueButton and the response buttons to the DialogueManager.</summary>
     public class NGUIDialogueUI : MonoBehaviour, IDialogueUI
     {
         public GameObject uiRoot;
@@ -163,17 +150,14 @@ namespace PixelCrushers.DialogueSystem.NGUI
         {
             if (wired) return;
             wired = true;
-            if (continueButton != null) continueButton.onClick.Add(new EventDelegate(OnContinue));
+            if (continueButton != null) continueButton.onClick.Add(new EventDelegate(DialogueManager.OnContinue));
             for (int i = 0; i < dialogue.responseMenu.buttons.Length; i++)
             {
                 int index = i;
                 if (dialogue.responseMenu.buttons[i] != null)
-                    dialogue.responseMenu.buttons[i].onClick.Add(new EventDelegate(() => OnResponseClicked(index)));
+                    dialogue.responseMenu.buttons[i].onClick.Add(new EventDelegate(() => DialogueManager.ChooseResponse(index)));
             }
         }
-
-        public void OnContinue() { DialogueManager.OnContinue(); }
-        public void OnResponseClicked(int index) { DialogueManager.ChooseResponse(index); }
 
         public virtual void Open()
         {
@@ -183,8 +167,7 @@ namespace PixelCrushers.DialogueSystem.NGUI
             SetContinueButton(true);
         }
 
-        /// <summary>The continue button shows from Open to Close, except while responses are offered.
-        /// Close hides the dialogue, the response menu, the continue button and every other controls group of this UI (not the alert).</summary>
+        /// <summary>Hides every controls group of this UI but the alert (the continue button shows from Open to Close, not with responses).</summary>
         public virtual void Close()
         {
             isOpen = false;
@@ -210,24 +193,20 @@ namespace PixelCrushers.DialogueSystem.NGUI
         /// <summary>The player's or the NPC's subtitle controls get the line and the speaker's name.</summary>
         public virtual void ShowSubtitle(Subtitle subtitle)
         {
-            Wire();
-            bool pc = subtitle != null && subtitle.speakerInfo != null && subtitle.speakerInfo.IsPlayer;
+            bool pc = subtitle.speakerInfo.IsPlayer;
             NGUISubtitleControls shown = pc ? dialogue.pcSubtitle : dialogue.npcSubtitle;
             NGUISubtitleControls other = pc ? dialogue.npcSubtitle : dialogue.pcSubtitle;
-            if (other != null && other != shown) other.Hide();
-            if (shown != null) shown.ShowSubtitle(subtitle);
+            if (other != shown) other.Hide();
+            shown.ShowSubtitle(subtitle);
         }
 
         public virtual void HideSubtitle(Subtitle subtitle)
         {
-            bool pc = subtitle != null && subtitle.speakerInfo != null && subtitle.speakerInfo.IsPlayer;
-            NGUISubtitleControls shown = pc ? dialogue.pcSubtitle : dialogue.npcSubtitle;
-            if (shown != null) shown.Hide();
+            (subtitle.speakerInfo.IsPlayer ? dialogue.pcSubtitle : dialogue.npcSubtitle).Hide();
         }
 
         public virtual void ShowResponses(Subtitle subtitle, Response[] responses, float timeout)
         {
-            Wire();
             SetContinueButton(false);
             dialogue.Show();
             dialogue.responseMenu.ShowResponses(responses);

@@ -5,14 +5,6 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	/// <summary>An empty child object under parent.</summary>
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		Attach(parent, go);
-		return go;
-	}
-
 	/// <summary>A copy of prefab under parent, at its origin, unrotated, unit scale, on the parent's layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
@@ -61,11 +53,8 @@ public static class NGUITools
 		return null;
 	}
 
-	/// <summary>Tells the widgets under go that their parent changed (they look their panel up again).</summary>
-	public static void MarkParentAsChanged(GameObject go)
-	{
-		if (go != null) go.BroadcastMessage("ParentHasChanged", SendMessageOptions.DontRequireReceiver);
-	}
+	/// <summary>Widgets here keep no panel of their own to look up again: nothing to do.</summary>
+	public static void MarkParentAsChanged(GameObject go) { }
 }
 
 /// <summary>
@@ -129,7 +118,7 @@ public static class Localization
 	}
 
 	/// <summary>CSV rows: fields split on commas; quoted fields may hold commas, line breaks and doubled quotes.</summary>
-	static List<List<string>> ParseCsv(string text)
+	internal static List<List<string>> ParseCsv(string text)
 	{
 		List<List<string>> rows = new List<List<string>>();
 		List<string> row = new List<string>();
@@ -165,34 +154,12 @@ public class BetterList<T>
 	public T[] buffer = new T[8];
 	public int size;
 
-	public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
+	public T this[int i] { get { return buffer[i]; } }
 
 	public void Add(T item)
 	{
 		if (size == buffer.Length) System.Array.Resize(ref buffer, buffer.Length * 2);
 		buffer[size++] = item;
-	}
-
-	public bool Remove(T item)
-	{
-		EqualityComparer<T> eq = EqualityComparer<T>.Default;
-		for (int i = 0; i < size; i++)
-		{
-			if (!eq.Equals(buffer[i], item)) continue;
-			System.Array.Copy(buffer, i + 1, buffer, i, size - i - 1);
-			buffer[--size] = default(T);
-			return true;
-		}
-		return false;
-	}
-
-	public void Clear() { System.Array.Clear(buffer, 0, size); size = 0; }
-
-	public T[] ToArray()
-	{
-		T[] a = new T[size];
-		System.Array.Copy(buffer, a, size);
-		return a;
 	}
 
 	public IEnumerator<T> GetEnumerator()

@@ -6,11 +6,6 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
-	public int width = 100, height = 100;
-	/// <summary>When set, UpdateAnchors places the widget at the target's position plus anchorOffset.</summary>
-	public Transform anchorTarget;
-	public Vector3 anchorOffset;
-	UIPanel mPanel;
 
 	public float alpha
 	{
@@ -18,21 +13,8 @@ public class UIWidget : MonoBehaviour
 		set { Color c = color; c.a = Mathf.Clamp01(value); color = c; }
 	}
 
-	/// <summary>The panel this widget belongs to (nearest UIPanel up the hierarchy), looked up again after MarkParentAsChanged.</summary>
-	public UIPanel panel
-	{
-		get { if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel>(gameObject); return mPanel; }
-	}
-
-	/// <summary>Alpha as seen on screen: this widget's alpha times its panel's.</summary>
-	public float finalAlpha { get { UIPanel p = panel; return (enabled && p != null) ? alpha * p.alpha : (enabled ? alpha : 0f); } }
-
-	void ParentHasChanged() { mPanel = null; }
-
-	public void UpdateAnchors()
-	{
-		if (anchorTarget != null) transform.position = anchorTarget.position + anchorOffset;
-	}
+	/// <summary>No widget is anchored here: nothing to update.</summary>
+	public void UpdateAnchors() { }
 
 	/// <summary>Puts the widget on whole pixels at unit scale.</summary>
 	public virtual void MakePixelPerfect()
@@ -46,23 +28,19 @@ public class UIWidget : MonoBehaviour
 public class UILabel : UIWidget
 {
 	string mText = "";
-	public UIFont bitmapFont;
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 }
 
 public class UISprite : UIWidget
 {
-	public UIAtlas atlas;
 	public string spriteName = "";
 	float mFill = 1f;
 	public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp01(value); } }
 }
 
-/// <summary>Groups widgets; its alpha multiplies theirs.</summary>
+/// <summary>Groups widgets (shown and hidden with its object).</summary>
 public class UIPanel : MonoBehaviour
 {
-	float mAlpha = 1f;
-	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 }
 
 /// <summary>A sprite sheet; a reference atlas forwards to its replacement.</summary>
@@ -86,32 +64,21 @@ public class UIInput : MonoBehaviour
 	void Refresh() { if (label != null) label.text = mValue.Length > 0 ? mValue : mDefault; }
 }
 
-/// <summary>Keeps its object at a side of the screen (pixel coordinates, origin at the centre).</summary>
+/// <summary>Keeps its object at the centre of the screen (the only side the scenes use).</summary>
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
-	public Side side = Side.Center;
-	public Vector2 pixelOffset;
-
 	void Update()
 	{
-		float x = 0f, y = 0f, w = Screen.width * 0.5f, h = Screen.height * 0.5f;
-		if (side == Side.BottomLeft || side == Side.Left || side == Side.TopLeft) x = -w;
-		if (side == Side.BottomRight || side == Side.Right || side == Side.TopRight) x = w;
-		if (side == Side.TopLeft || side == Side.Top || side == Side.TopRight) y = h;
-		if (side == Side.BottomLeft || side == Side.Bottom || side == Side.BottomRight) y = -h;
-		transform.localPosition = new Vector3(x + pixelOffset.x, y + pixelOffset.y, transform.localPosition.z);
+		transform.localPosition = new Vector3(0f, 0f, transform.localPosition.z);
 	}
 }
 
 /// <summary>Lays its children out in a row, cellWidth apart, in sibling order.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public float cellWidth = 200f, cellHeight = 200f;
-	public bool repositionNow;
+	public float cellWidth = 200f;
 
 	void Start() { Reposition(); }
-	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
 
 	public void Reposition()
 	{
@@ -179,14 +146,13 @@ public class UICamera : MonoBehaviour
 public class SpringPosition : MonoBehaviour
 {
 	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
 
 	void Update()
 	{
 		// Springs run in real time in NGUI, so a paused game (timeScale 0) still animates its UI.
 		float dt = Time.unscaledDeltaTime;
 		Vector3 p = transform.localPosition;
-		p = Vector3.Lerp(p, target, 1f - Mathf.Exp(-strength * dt));
+		p = Vector3.Lerp(p, target, 1f - Mathf.Exp(-10f * dt));
 		if ((p - target).magnitude < 0.01f) { transform.localPosition = target; enabled = false; }
 		else transform.localPosition = p;
 	}

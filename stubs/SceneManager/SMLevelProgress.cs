@@ -7,11 +7,7 @@ public enum SMLevelStatus { New, Open, Visited, Done }
 
 public enum SMGroupStatus { New, Open, Visited, Done }
 
-/// <summary>
-/// Current and last level, whether anything was played, and the status of each level and group.
-/// The live progress is kept in PlayerPrefs under keys starting with "SM.CONFIGURATION." so a restart
-/// keeps it; Copy gives a detached copy (a snapshot) that saves nothing.
-/// </summary>
+/// <summary>Current and last level, HasPlayed, level and group statuses, kept in PlayerPrefs ("SM.CONFIGURATION."); Copy saves nothing.</summary>
 public class SMLevelProgress
 {
 	private readonly string prefix;

@@ -6,9 +6,7 @@ using UnityEngine;
 
 public enum SMWorkflowActionType { LoadNextLevel, LoadScreen }
 
-/// <summary>
-/// The screens, the groups with their levels in order, and the workflow settings of one configuration.
-/// </summary>
+/// <summary>The screens, the groups with their levels in order, and the workflow settings of one configuration.</summary>
 public class SMSceneConfiguration
 {
 	public string Name = "";
@@ -82,9 +80,7 @@ public static class SMSceneConfigurationLoader
 	/// <summary>Name of the active configuration inside the folder (its TextAsset is Resources/FOLDER/NAME).</summary>
 	public static string ActiveConfigurationName = "Game";
 
-	/// <summary>
-	/// Reads the active configuration, the JSON TextAsset Resources/FOLDER/ActiveConfigurationName.
-	/// </summary>
+	/// <summary>Reads the JSON TextAsset Resources/FOLDER/ActiveConfigurationName.</summary>
 	public static SMSceneConfiguration LoadActiveConfiguration(string folder)
 	{
 		string path = folder + "/" + ActiveConfigurationName;

@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Answers questions about a scene configuration and loads its screens and levels, through the
-/// transition prefab (Resources path TransitionPrefab) when there is one, else with Application.LoadLevel.
-/// Entering a level records it in LevelProgress.
-/// </summary>
+/// <summary>Answers about a configuration; loads its screens and levels (through TransitionPrefab when set), recording levels in LevelProgress.</summary>
 public class SMSceneManager
 {
 	private readonly SMSceneConfiguration configuration;
@@ -29,19 +25,7 @@ public class SMSceneManager
 	public string FirstScreenAfterGroup { get { return configuration.FirstScreenAfterGroup; } }
 	public string FirstScreenAfterLastLevel { get { return configuration.FirstScreenAfterLastLevel; } }
 	public SMWorkflowActionType ActionAfterGroup { get { return configuration.ActionAfterGroup; } }
-	public string[] Screens { get { return (string[])configuration.Screens.Clone(); } }
 	public string[] Groups { get { return (string[])configuration.Groups.Clone(); } }
-
-	/// <summary>Every level, group after group, in order.</summary>
-	public string[] Levels
-	{
-		get
-		{
-			List<string> all = new List<string>();
-			foreach (string group in configuration.Groups) all.AddRange(configuration.LevelsOfGroup[group]);
-			return all.ToArray();
-		}
-	}
 
 	/// <summary>The group's levels in order; empty for an unknown group.</summary>
 	public string[] LevelsInGroup(string groupId)
@@ -65,18 +49,13 @@ public class SMSceneManager
 		return levels.Length > 0 && levels[0] == levelId;
 	}
 
-	public bool IsLastLevelInGroup(string levelId, string groupId)
-	{
-		string[] levels = LevelsInGroup(groupId);
-		return levels.Length > 0 && levels[levels.Length - 1] == levelId;
-	}
-
 	/// <summary>The level after this one in the whole configuration (crossing groups); null after the last or for an unknown level.</summary>
 	public string GetNextLevelAfter(string levelId)
 	{
-		string[] levels = Levels;
-		int index = Array.IndexOf(levels, levelId);
-		return index != -1 && index + 1 < levels.Length ? levels[index + 1] : null;
+		List<string> levels = new List<string>();
+		foreach (string group in configuration.Groups) levels.AddRange(configuration.LevelsOfGroup[group]);
+		int index = levels.IndexOf(levelId);
+		return index != -1 && index + 1 < levels.Count ? levels[index + 1] : null;
 	}
 
 	public void LoadScreen(string screenId)
@@ -104,11 +83,7 @@ public class SMSceneManager
 		Load(levelId);
 	}
 
-	/// <summary>
-	/// Marks the current level done and moves on: the next level of its group; after a group's last
-	/// level the group is done and the action after a group applies (the screen after a group, or the
-	/// next group's first level); after the last group, the screen after the last level.
-	/// </summary>
+	/// <summary>Marks the current level done and loads the next one, or what comes after its group or after the last level.</summary>
 	public void LoadNextLevel()
 	{
 		string current = LevelProgress == null ? "" : LevelProgress.CurrentLevelId;

@@ -2,10 +2,7 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Lives on the transition prefab's instance (kept across the load). Start runs DoLoadLevel as a
-/// coroutine and destroys the transition's object once it is done.
-/// </summary>
+/// <summary>On the transition prefab's instance (kept across the load): runs DoLoadLevel, then destroys itself.</summary>
 public class SMTransition : MonoBehaviour
 {
 	/// <summary>The screen or level to load, set by the scene manager.</summary>
@@ -30,9 +27,7 @@ public class SMTransition : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// The fading transition; nothing is drawn here, so it loads as its base does.
-/// </summary>
+/// <summary>The fading transition; nothing is drawn here, so it loads as its base does.</summary>
 public class SMFadeTransition : SMTransition
 {
 }

@@ -3,11 +3,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// One tween, a component on the tweened object, advanced each frame by scaled time. After its
-/// delay it runs for its time, sending onupdate each frame and oncomplete at the end, then removes
-/// itself.
-/// </summary>
+/// <summary>One tween on the tweened object: after its delay it runs for its time (scaled), sending onupdate each frame and oncomplete at the end.</summary>
 public class iTween : MonoBehaviour
 {
 	private enum Kind { Value, PunchPosition }
@@ -19,7 +15,7 @@ public class iTween : MonoBehaviour
 	private float delay;
 	private float time = 1f;
 	private float elapsed;
-	private bool running;
+	private bool begun;
 	private string onUpdate, onComplete;
 
 	public static Hashtable Hash(params object[] args)
@@ -49,7 +45,6 @@ public class iTween : MonoBehaviour
 	{
 		foreach (iTween tween in (iTween[])FindObjectsOfType(typeof(iTween)))
 		{
-			tween.running = false;
 			tween.enabled = false;
 			Destroy(tween);
 		}
@@ -63,7 +58,6 @@ public class iTween : MonoBehaviour
 		tween.time = Number(args, "time", 1f);
 		tween.onUpdate = args["onupdate"] as string;
 		tween.onComplete = args["oncomplete"] as string;
-		tween.running = true;
 		return tween;
 	}
 
@@ -74,7 +68,6 @@ public class iTween : MonoBehaviour
 
 	private void Update()
 	{
-		if (!running) return;
 		float step = Time.deltaTime;
 		if (delay > 0f)
 		{
@@ -88,19 +81,10 @@ public class iTween : MonoBehaviour
 		Apply(t);
 		if (t >= 1f)
 		{
-			running = false;
+			enabled = false;
 			if (!string.IsNullOrEmpty(onComplete)) gameObject.SendMessage(onComplete, SendMessageOptions.DontRequireReceiver);
 			Destroy(this);
 		}
-	}
-
-	private bool begun;
-
-	private void Begin()
-	{
-		if (begun) return;
-		begun = true;
-		origin = transform.localPosition;
 	}
 
 	private void Apply(float t)
@@ -111,7 +95,11 @@ public class iTween : MonoBehaviour
 			if (!string.IsNullOrEmpty(onUpdate)) gameObject.SendMessage(onUpdate, value, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
-		Begin();
+		if (!begun)
+		{
+			begun = true;
+			origin = transform.localPosition;
+		}
 		// Two swings that die away; at t = 1 the offset is exactly zero.
 		float swing = t >= 1f ? 0f : Mathf.Sin(t * Mathf.PI * 4f) * (1f - t);
 		transform.localPosition = origin + amount * swing;
