@@ -183,11 +183,6 @@ public static class GameHost
 			owner.GameObject = new FsmGameObject { Value = Find(text) };
 			return owner;
 		}
-		if (type == typeof(string)) return text;
-		if (type == typeof(bool)) return bool.Parse(text);
-		if (type == typeof(float)) return Parse(text);
-		if (type == typeof(int)) return int.Parse(text);
-		if (typeof(Object).IsAssignableFrom(type)) return Find(text);
 		throw new ArgumentException("can't set a " + type.Name + " from text");
 	}
 

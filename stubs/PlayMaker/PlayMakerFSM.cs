@@ -39,8 +39,7 @@ public class PlayMakerFSM : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Enters the state now. Like an engine callback, an action's exception is logged (thrown again
-	/// when Engine.RethrowExceptions is set).
+	/// Enters the state now. Like an engine callback, an action's exception is logged.
 	/// </summary>
 	public void EnterState(string name)
 	{
@@ -50,8 +49,7 @@ public class PlayMakerFSM : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			if (Engine.RethrowExceptions) throw;
-			Debug.LogException(e);
+			Engine.Report(e);
 		}
 	}
 

@@ -68,7 +68,6 @@ namespace UnityEngine
         public static void Log(object message) { Console.Out.WriteLine(Line(message)); }
         public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + Line(message)); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + Line(message)); }
-        public static void LogException(Exception e) { LogError(e.GetType().Name + ": " + e.Message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 

@@ -96,9 +96,6 @@ namespace UnityEngine
         static string pendingLoad;
         internal static string loadedLevelName = "";
 
-        // When true, exceptions thrown by scripts propagate instead of being logged as errors.
-        public static bool RethrowExceptions;
-
         // ---------------------------------------------------------------- host API
         public static void RegisterScene(string name, Action build)
         {
@@ -306,7 +303,6 @@ namespace UnityEngine
 
         internal static void Report(Exception e)
         {
-            if (RethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
             string where = e.StackTrace == null ? "" : e.StackTrace.Split('\n')[0].Trim();
             Debug.LogError(e.GetType().Name + ": " + e.Message + " " + where);
         }
