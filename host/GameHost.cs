@@ -50,10 +50,10 @@ public static class GameHost
 			case "quit":
 				return false;
 			case "click":
-				Click(rest);
+				if (!Click(rest)) return true;
 				break;
 			case "drag":
-				Drag(Find(words[1]), Find(words[2]));
+				Drag(words[1], words[2]);
 				break;
 			case "slide":
 				Find(words[1]).GetComponent<UISlider>().value = Parse(words[2]);
@@ -108,16 +108,37 @@ public static class GameHost
 		return true;
 	}
 
-	private static void Click(string name)
+	/// <summary>An object a touch on the device would reach: active, and its collider, where it has one, enabled.</summary>
+	private static GameObject Touchable(string name, bool quiet = false)
 	{
-		GUILayout.Click(name);
-		GameObject target = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && Matches(g, name.Split('/')));
-		if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		GameObject target = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && Matches(g, name.Split('/'))
+			&& (g.GetComponent<Collider>() == null || g.GetComponent<Collider>().enabled));
+		if (target == null && !quiet) Console.WriteLine("nothing that can be touched is named " + name);
+		return target;
 	}
 
-	private static void Drag(GameObject item, GameObject target)
+	private static bool Click(string name)
 	{
+		bool drawn = GUILayout.Drawn.Contains("gui button " + name);
+		GameObject target = Touchable(name, drawn);
+		if (target == null && !drawn) return false;
+		if (drawn) GUILayout.Click(name);
+		if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>The target is looked for once the item is held, as drop zones take touches only then; if it can't be touched the item is let go.</summary>
+	private static void Drag(string itemName, string targetName)
+	{
+		GameObject item = Touchable(itemName);
+		if (item == null) return;
 		item.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		GameObject target = Touchable(targetName);
+		if (target == null)
+		{
+			item.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
 		item.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
 		UICamera.hoveredObject = target;
 		item.SendMessage("OnDrag", new Vector2(1f, 1f), SendMessageOptions.DontRequireReceiver);
@@ -186,7 +207,7 @@ public static class GameHost
 		throw new ArgumentException("can't set a " + type.Name + " from text");
 	}
 
-	/// <summary>The scene's name, every active label's text and every active button's name.</summary>
+	/// <summary>The scene's name, every active label's text, every active button's name and what the immediate GUI drew.</summary>
 	private static void Look()
 	{
 		Console.WriteLine("scene " + Application.loadedLevelName);
@@ -197,6 +218,7 @@ public static class GameHost
 			UIButton button = go.GetComponent<UIButton>();
 			if (button != null && button.enabled) Console.WriteLine("  button " + go.name);
 		}
+		foreach (string drawn in GUILayout.Drawn) Console.WriteLine("  " + drawn);
 	}
 
 	/// <summary>The object's active state, position, children and its components' public fields.</summary>

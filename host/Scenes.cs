@@ -200,6 +200,9 @@ public static partial class Scenes
 
 	private static void RegisterMenuPrefabs()
 	{
+		AudioClip music = new AudioClip();
+		music.name = "musiqueMaison";
+		Resources.Register(music.name, music);
 		foreach (string quality in new[] { "SD", "HD", "SHD" })
 		{
 			Resources.Register("Atlases/Atlas" + quality, Obj("Atlas" + quality, null).AddComponent<UIAtlas>().gameObject);

@@ -9,7 +9,7 @@ public class ActionTests
 	public void SceneManagerActionsAnswerFromTheConfiguration()
 	{
 		Play play = new Play();
-		Assert.Contains("Scene manager is not initialized.", play.Do("action SMGetFirstLevelName"));
+		Assert.Contains("Scene manager is not initialized.", play.DoExpectingError("action SMGetFirstLevelName"));
 		play.Do("action SMInitializeSceneManager");
 		string[][] answers =
 		{
@@ -27,14 +27,14 @@ public class ActionTests
 			new[] { "SMGetNextLevelInGroupAfterName groupName=M1 levelName=M1_N1_PA", "storeResult = \"M1_N2_PA\"" },
 			new[] { "SMGetNextLevelInGroupAfterName groupName=M1 levelName=M1_N2_PA", "storeResult = null" },
 			new[] { "SMGetNextGroupAfterName groupName=M1", "storeResult = null" },
-			new[] { "SMGetNextGroupAfterName groupName=M9", "ArgumentException: Group M9 is not known" },
 			new[] { "SMHasPlayed", "storeResult = False" },
-			new[] { "SMHasPlayed useSnapshot=true", "You must take a level progress snapshot" },
 		};
 		foreach (string[] answer in answers)
 		{
 			Assert.Contains(answer[1], play.Do("action " + answer[0]));
 		}
+		Assert.Contains("ArgumentException: Group M9 is not known", play.DoExpectingError("action SMGetNextGroupAfterName groupName=M9"));
+		Assert.Contains("You must take a level progress snapshot", play.DoExpectingError("action SMHasPlayed useSnapshot=true"));
 	}
 
 	[Fact]
@@ -132,7 +132,8 @@ public class ActionTests
 		Play play = new Play();
 		string intro = play.Do("click boutonJouer", "click boutonNouvellePartie");
 		LevelTests.InOrder(intro, "[video] android_intro_va_light", "Video playback complete");
-		play.Do("load VideoTest");
+		string screen = play.Do("load VideoTest", "look");
+		LevelTests.InOrder(screen, "gui field http://media-host.example/Video/MP4_SHD.mp4", "gui button next video", "gui button load");
 		Assert.Contains("[movie] http://www.media-host.example/Video/MP4_SD.mp4", play.Do("click next video", "click next video", "click load"));
 		Assert.Contains("[movie] http://www.media-host.example/Video/MP4_HD.mp4", play.Do("click next video", "click load"));
 	}

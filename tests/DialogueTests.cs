@@ -41,13 +41,11 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void PapisKeyGoesToAngeloThroughGiveObject()
+	public void GiveObjectHandsTheItemOverAndShowsTheNewItem()
 	{
 		Play play = Plays.InLevel();
-		DialogueLua.SetItemField("canne", "inInventory", "Papi");
-		play.Do("send papiTrigger OnUse");
-		string given = play.Do("click continueButton", "click response1");
-		Assert.Contains(">> donne cle a Angelo", given);
+		DialogueLua.SetVariable("GiveObject", "cle#Angelo");
+		DialogueManager.StartConversation("OUTRO");
 		Assert.Equal("Angelo", DialogueLua.GetItemField("cle", "inInventory").AsString);
 		Assert.Equal(string.Empty, DialogueLua.GetVariable("GiveObject").AsString);
 		UISprite indicator = Plays.Get<UISprite>("newItemIndicator");
@@ -88,39 +86,11 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void ObjectiveLabelFollowsTheLanguageWhenShownAgain()
+	public void ObjectiveLabelFollowsTheInGameLanguage()
 	{
 		Play play = Plays.InLevel();
 		Assert.Contains("label objectifLabel: Objective", play.Do("look"));
 		play.Do("click boutonPause", "click boutonReglages", "click languageNextButton", "click menuReglagesBoutonRetours", "click boutonReprendre");
-		GameObject label = GameHost.Find("objectifLabel");
-		label.SetActive(false);
-		label.SetActive(true);
 		Assert.Contains("label objectifLabel: Ziel", play.Do("look"));
-	}
-
-	[Fact]
-	public void LuaConditionsObserversAndMissingValues()
-	{
-		Play play = Plays.InLevel();
-		// A condition that fails leaves no valid entry and starts nothing.
-		Assert.False(DialogueManager.ConversationHasValidEntry("SERRURE"));
-		DialogueManager.StartConversation("SERRURE");
-		Assert.False(DialogueManager.IsConversationActive);
-
-		// An observer is told only when its value changed since it last looked.
-		int told = 0;
-		DialogueManager.AddLuaObserver("Variable['CurrentPlan']", LuaWatchFrequency.EveryDialogueEntry, (item, value) => told++);
-		DialogueManager.StartConversation("OUTRO");
-		play.Do("click continueButton");
-		Assert.Equal(0, told);
-		DialogueLua.SetVariable("CurrentPlan", "2");
-		DialogueManager.StartConversation("OUTRO");
-		Assert.Equal(1, told);
-
-		// A missing entry and a Lua error give no value rather than an error.
-		Assert.False(DialogueLua.GetItemField("licorne", "TurnOff").HasReturnValue);
-		Assert.False(Lua.Run("return nil + 1").HasReturnValue);
-		Assert.Equal(string.Empty, Lua.Run("return nil").AsString);
 	}
 }

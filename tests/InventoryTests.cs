@@ -2,7 +2,7 @@ using UnityEngine;
 using PixelCrushers.DialogueSystem;
 using Xunit;
 
-/// <summary>Picking, using, the inventory, drag and drop and crafting (issue: inventory).</summary>
+/// <summary>The inventory panel, and what the level's chain (LevelTests) leaves out: refusals and items sent back (issue: inventory).</summary>
 public class InventoryTests
 {
 	private static InventoryManager Inventory { get { return InventoryManager.GetInstance(); } }
@@ -12,25 +12,11 @@ public class InventoryTests
 		Inventory.addToCurrentPlayerInventory(item, Resources.Load("Prefabs/items/" + item + "2D") as GameObject);
 	}
 
-	[Fact]
-	public void ClickPicksAnItemOrUsesIt()
+	/// <summary>The kitchen opened and Angelo walked into it.</summary>
+	private static void WalkIntoTheKitchen(Play play)
 	{
-		Play play = Plays.InLevel();
-		PickObject ficelle = Plays.Get<PickObject>("ficelle");
-		string picked = play.Do("click ficelle");
-		Assert.Contains("[audio] onItemAddedToInventory", picked);
-		Assert.Equal("Angelo", DialogueLua.GetItemField("ficelle", "inInventory").AsString);
-		Assert.False(ficelle.gameObject.activeSelf);
-		Assert.DoesNotContain(ficelle, World.GetInstance().getRoomByName("Salon").registeredItems.ToArray());
-		Assert.True(ficelle.indication.removed);
-		Assert.True(Plays.Get<UISprite>("newItemIndicator").enabled);
-
-		DialogueManager.StartConversation("OUTRO");
-		Assert.DoesNotContain("pick bouton", play.Do("click bouton"));
-		play.Do("click continueButton");
-
-		string used = play.Do("click lampe");
-		LevelTests.InOrder(used, "use lampe", "use animation : lampe off", "OnUse", "LEVELPROGRESS : Failure");
+		DialogueLua.SetLocationField("Cuisine", "TurnOff", false);
+		play.Do("click porteCuisine", "wait 3");
 	}
 
 	[Fact]
@@ -60,64 +46,30 @@ public class InventoryTests
 	}
 
 	[Fact]
-	public void DraggedButtonsGoToAvatarsNpcsAndDropZonesOrComeBack()
+	public void RefusedItemsStayWithTheirOwnerAndGoBackToTheInventory()
 	{
 		Play play = Plays.InLevel();
+		// During a conversation a touch picks nothing.
+		DialogueManager.StartConversation("OUTRO");
+		Assert.DoesNotContain("pick bouton", play.Do("click bouton"));
+		play.Do("click continueButton");
+
+		WalkIntoTheKitchen(play);
 		Give("bouton");
-		Give("canne");
+		Give("ficelle");
 		play.Do("click inventoryButton");
 		string refused = play.Do("drag bouton2D Papi");
 		Assert.Contains("cancel drop (target avatar do not require item) : bouton", refused);
 		Assert.Contains("[audio] onItemBackToInventory", refused);
 		Assert.Equal("Angelo", DialogueLua.GetItemField("bouton", "inInventory").AsString);
-
-		DialogueLua.SetVariable("Conversant", "");
-		string given = play.Do("drag canne2D Papi", "wait 2", "look");
-		Assert.Contains("Talking to Papi", given);
-		Assert.Equal("Papi", DialogueLua.GetItemField("canne", "inInventory").AsString);
-		Assert.Contains("label subtitleLine: Merci pour la canne", given);
-		play.Do("click continueButton", "click response1", "click continueButton", "wait 2");
-
-		Give("ficelle");
-		play.Do("click inventoryButton");
 		Assert.Contains("Angelo : Il faut la clé", play.Do("drag ficelle2D serrure"));
 		Assert.Contains("backInInventory", play.Do("drag ficelle2D inventoryContainer"));
 		Assert.NotNull(GameHost.Find("inventoryGrid/ficelle2D"));
-
-		string dropped = play.Do("drag cle2D serrure");
-		Assert.Contains("droping/using (required) item : cle", dropped);
-		Assert.Contains("LEVELPROGRESS : Success", dropped);
-		Assert.Equal(string.Empty, DialogueLua.GetItemField("cle", "inInventory").AsString);
 	}
 
 	[Fact]
-	public void DropZoneFlipsItsStateAndRunsItsTrigger()
+	public void CraftingFailsAndSwaps()
 	{
-		Play play = Plays.InLevel();
-		Give("cle");
-		DropZone serrure = Plays.Get<DropZone>("serrure");
-		GameObject opened = serrure.state_on;
-		Assert.False(opened.activeSelf);
-		Inventory.dropItem(Inventory.getItemFromInventory("cle", "Angelo"), serrure, null);
-		Assert.True(opened.activeSelf);
-		Assert.False(serrure.state_off.activeSelf);
-		Assert.True(serrure.dropSuccess);
-		Assert.True(DialogueManager.IsConversationActive);
-	}
-
-	[Fact]
-	public void CraftingSucceedsFailsAndSwaps()
-	{
-		Play play = Plays.InLevel();
-		play.Do("click ficelle", "click bouton", "click baton", "wait 2", "click continueButton", "click inventoryButton");
-		string opening = play.Do("drag ficelle2D baton2D");
-		Assert.Contains("new recipe : canne", opening);
-		LevelTests.InOrder(opening, "[audio] onCraftSuccess", "[audio] onItemAddedToInventory");
-		Assert.Equal("Angelo", DialogueLua.GetItemField("canne", "inInventory").AsString);
-		Assert.Equal(string.Empty, DialogueLua.GetItemField("ficelle", "inInventory").AsString);
-		Assert.Equal(string.Empty, DialogueLua.GetItemField("baton", "inInventory").AsString);
-		Assert.Equal(0, GameHost.Find("craftContainer").transform.childCount);
-
 		// bouton is in no recipe, but ficelle is: the recipe opens and fails.
 		Play failing = Plays.InLevel();
 		failing.Do("click ficelle", "click bouton", "wait 2", "click inventoryButton");
@@ -138,6 +90,7 @@ public class InventoryTests
 	public void HandOverRules()
 	{
 		Play play = Plays.InLevel();
+		WalkIntoTheKitchen(play);
 		Give("bouton");
 		Give("ficelle");
 		play.Do("click inventoryButton");

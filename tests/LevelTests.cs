@@ -63,6 +63,31 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void HiddenRoomsObjectsAndMarkersCanNotBeTouched()
+	{
+		Play play = Plays.InLevel();
+		string marker = Plays.Get<NavMeshPortal>("porteSalon").indication.name;
+		string hidden = play.Do("click " + marker, "click porteSalon");
+		InOrder(hidden, "nothing that can be touched is named " + marker, "nothing that can be touched is named porteSalon");
+		Assert.DoesNotContain("[audio]", hidden);
+		Assert.DoesNotContain("marche vers", hidden);
+
+		PixelCrushers.DialogueSystem.DialogueLua.SetLocationField("Cuisine", "TurnOff", false);
+		play.Do("click porteCuisine", "wait 3");
+		InOrder(play.Do("click " + marker), "Angelo marche vers le portail porteSalon", "[audio] onIndicationClic");
+	}
+
+	[Fact]
+	public void MusicStartsWithTheIntroAtTheMusicVolumeAndStopsOnRestart()
+	{
+		Play play = new Play();
+		play.Do("click boutonReglages", "slide musicSlider 0.3", "load NewGame");
+		InOrder(play.Do("click boutonNouvellePartie", "wait 3"), "[audio] musiqueMaison volume 0.3", "ShowCinematics");
+		string restart = play.Do("click continueButton", "click continueButton", "click boutonPause", "click boutonRecommencer", "wait 3");
+		InOrder(restart, "RELOAD CURRENT LEVEL", "[audio] musiqueMaison volume 0", "ROOM CHANGE : Salon", "[audio] musiqueMaison volume 0.3");
+	}
+
+	[Fact]
 	public void EveryPortalItemAndDropZoneHasOneMarkerShownOnlyInTheRoomOnScreen()
 	{
 		Play play = Plays.InLevel();
@@ -111,8 +136,8 @@ public class LevelTests
 	{
 		Play play = Plays.InLevel();
 		play.Do("click ficelle", "click baton", "wait 2", "click continueButton", "click inventoryButton", "drag ficelle2D baton2D", "wait 3",
-			"click porteCuisine", "wait 3", "click inventoryButton", "drag canne2D Papi", "wait 2", "click continueButton", "click response1", "click continueButton", "wait 2");
-		string success = play.Do("click inventoryButton", "drag cle2D serrure", "wait 2", "look");
+			"click porteCuisine", "wait 3", "drag canne2D Papi", "wait 2", "click continueButton", "click response1", "click continueButton", "wait 2");
+		string success = play.Do("drag cle2D serrure", "wait 2", "look");
 		InOrder(success, "LEVELPROGRESS : Success", "LOADING VICTORY SCREEN", "scene Level_completed");
 		Assert.Equal(0, PlayerPrefs.GetInt("gameInProgress", 1));
 

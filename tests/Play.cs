@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,8 +22,23 @@ public sealed class Play
 	/// <summary>Output of the boot and of every command so far.</summary>
 	public string Log = string.Empty;
 
-	/// <summary>Runs the commands, one a line, and returns what they printed.</summary>
+	/// <summary>Runs the commands, one a line, and returns what they printed; an error printed fails the test.</summary>
 	public string Do(params string[] commands)
+	{
+		string output = Run(commands);
+		Assert.False(Regex.IsMatch(output, "(?m)^Error:"), output);
+		return output;
+	}
+
+	/// <summary>As Do, for commands that are expected to print an error.</summary>
+	public string DoExpectingError(params string[] commands)
+	{
+		string output = Run(commands);
+		Assert.Matches("(?m)^Error:", output);
+		return output;
+	}
+
+	private string Run(string[] commands)
 	{
 		return Capture(() =>
 		{

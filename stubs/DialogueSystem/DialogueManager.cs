@@ -209,10 +209,13 @@ namespace PixelCrushers.DialogueSystem
             }
         }
 
-        /// <summary>Fields named "&lt;field&gt; &lt;language&gt;" are used when present (e.g. "Dialogue Text EN").</summary>
+        /// <summary>Fields named "&lt;field&gt; &lt;language&gt;" are used when present (e.g. "Dialogue Text EN").
+        /// A change of language has the scene's objects localise again.</summary>
         public static void SetLanguage(string language)
         {
+            string previous = CurrentLanguage;
             DialogueManager.language = language ?? string.Empty;
+            if (previous != CurrentLanguage) Localization.LocalizeAll();
         }
 
         /// <summary>The key's text in the current language (else the first column); the key when missing.</summary>

@@ -78,10 +78,15 @@ public static class Localization
 			if (value == null || mLanguages == null || System.Array.IndexOf(mLanguages, value) < 0) return;
 			string previous = mLanguage;
 			mLanguage = value;
-			if (previous != null && previous != value)
-				foreach (Transform t in (Transform[])Object.FindObjectsOfType(typeof(Transform)))
-					if (t.parent == null) t.gameObject.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+			if (previous != null && previous != value) LocalizeAll();
 		}
+	}
+
+	/// <summary>Sends OnLocalize to every object of the scene.</summary>
+	internal static void LocalizeAll()
+	{
+		foreach (Transform t in (Transform[])Object.FindObjectsOfType(typeof(Transform)))
+			if (t.parent == null) t.gameObject.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 	}
 
 	static void EnsureLoaded()

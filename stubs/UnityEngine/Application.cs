@@ -218,16 +218,18 @@ namespace UnityEngine
     {
         static List<string> pendingClicks = new List<string>();
         static List<string> activeClicks = new List<string>();
+        // Host: what the last OnGUI pass drew, as "gui button TEXT" and "gui field TEXT".
+        public static readonly List<string> Drawn = new List<string>();
 
         // Host: GUILayout.Button(text) returns true once, in the first OnGUI pass after this call.
         public static void Click(string text) { pendingClicks.Add(text); }
-        internal static void BeginFrame() { activeClicks = pendingClicks; pendingClicks = new List<string>(); }
+        internal static void BeginFrame() { activeClicks = pendingClicks; pendingClicks = new List<string>(); Drawn.Clear(); }
         internal static void ClearClicks() { activeClicks.Clear(); }
 
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return text != null && activeClicks.Remove(text); }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+        public static bool Button(string text, params GUILayoutOption[] options) { Drawn.Add("gui button " + text); return text != null && activeClicks.Remove(text); }
+        public static string TextField(string text, params GUILayoutOption[] options) { Drawn.Add("gui field " + text); return text; }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }
 }

@@ -126,7 +126,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); startQueue.Clear(); destroyQueue.Clear(); pending.Clear();
             sceneNames.Clear(); scenes.Clear(); asyncLoads.Clear(); touching.Clear();
             deferDepth = 0; pendingLoad = null; loadedLevelName = "";
-            Resources.Clear(); GUILayout.ClearClicks();
+            Resources.Clear(); GUILayout.ClearClicks(); GUILayout.Drawn.Clear();
             Time.time = 0f; Time.deltaTime = 0f; Time.timeScale = 1f; Time.frameCount = 0;
             Screen.Reset(); PlayerPrefs.Load(null);
         }
