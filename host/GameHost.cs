@@ -111,8 +111,12 @@ public static class GameHost
 	/// <summary>An object a touch on the device would reach: active, and its collider, where it has one, enabled.</summary>
 	private static GameObject Touchable(string name, bool quiet = false)
 	{
-		GameObject target = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && Matches(g, name.Split('/'))
-			&& (g.GetComponent<Collider>() == null || g.GetComponent<Collider>().enabled));
+		string[] path = name.Split('/');
+		GameObject target = Engine.AllGameObjects().FirstOrDefault(g =>
+		{
+			Collider collider = g.GetComponent<Collider>();
+			return g.activeInHierarchy && Matches(g, path) && (collider == null || collider.enabled);
+		});
 		if (target == null && !quiet) Console.WriteLine("nothing that can be touched is named " + name);
 		return target;
 	}

@@ -12,13 +12,6 @@ public class InventoryTests
 		Inventory.addToCurrentPlayerInventory(item, Resources.Load("Prefabs/items/" + item + "2D") as GameObject);
 	}
 
-	/// <summary>The kitchen opened and Angelo walked into it.</summary>
-	private static void WalkIntoTheKitchen(Play play)
-	{
-		DialogueLua.SetLocationField("Cuisine", "TurnOff", false);
-		play.Do("click porteCuisine", "wait 3");
-	}
-
 	[Fact]
 	public void InventoryPanelOpensClosesAndFollowsTheCurrentCharacter()
 	{
@@ -54,7 +47,7 @@ public class InventoryTests
 		Assert.DoesNotContain("pick bouton", play.Do("click bouton"));
 		play.Do("click continueButton");
 
-		WalkIntoTheKitchen(play);
+		Plays.WalkIntoTheKitchen(play);
 		Give("bouton");
 		Give("ficelle");
 		play.Do("click inventoryButton");
@@ -90,7 +83,7 @@ public class InventoryTests
 	public void HandOverRules()
 	{
 		Play play = Plays.InLevel();
-		WalkIntoTheKitchen(play);
+		Plays.WalkIntoTheKitchen(play);
 		Give("bouton");
 		Give("ficelle");
 		play.Do("click inventoryButton");

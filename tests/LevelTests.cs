@@ -72,8 +72,7 @@ public class LevelTests
 		Assert.DoesNotContain("[audio]", hidden);
 		Assert.DoesNotContain("marche vers", hidden);
 
-		PixelCrushers.DialogueSystem.DialogueLua.SetLocationField("Cuisine", "TurnOff", false);
-		play.Do("click porteCuisine", "wait 3");
+		Plays.WalkIntoTheKitchen(play);
 		InOrder(play.Do("click " + marker), "Angelo marche vers le portail porteSalon", "[audio] onIndicationClic");
 	}
 

@@ -74,6 +74,13 @@ public static class Plays
 		return play;
 	}
 
+	/// <summary>The kitchen opened and Angelo walked into it.</summary>
+	public static void WalkIntoTheKitchen(Play play)
+	{
+		PixelCrushers.DialogueSystem.DialogueLua.SetLocationField("Cuisine", "TurnOff", false);
+		play.Do("click porteCuisine", "wait 3");
+	}
+
 	/// <summary>The component of that type on the active object of that name.</summary>
 	public static T Get<T>(string name) where T : UnityEngine.Component
 	{
