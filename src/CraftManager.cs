@@ -172,9 +172,11 @@ public class CraftManager : MonoBehaviour {
         
 		if (newRecipe) {
 			// The previous recipe's panel is torn down first, so its buttons go back to the
-			// inventory and _children is cleared before being reallocated.
+			// inventory and _children is cleared before being reallocated; closing forgets the
+			// recipe, so the new one is set again.
 			if(isOpened) {
 				close();
+				currentRecipe = startingRecipe;
 			}
 			
 			int zoneNumber = startingRecipe.ingredients.Length;
@@ -195,7 +197,7 @@ public class CraftManager : MonoBehaviour {
             // Zones A and B with their plus sign fill slots 0 to 2, so each pass adds a "+ zone"
             // pair; with 3 ingredients it runs once (i = 3) and stops before the last two slots
             // reserved for "=" and the result.
-            for(int i = 3; i < _children.Length-2; i+=3) {
+            for(int i = 3; i < _children.Length-2; i+=2) {
                 addPlusSign();
                 instanciateDropZones ();
             }
@@ -279,6 +281,7 @@ public class CraftManager : MonoBehaviour {
 		
 		int correctCount = 0;
 		int buttonCount = 0;
+		List<string> placedItems = new List<string>();
 		CraftDropZone[] zones = this.transform.GetComponentsInChildren<CraftDropZone>();
 		foreach(CraftDropZone zone in zones) {
 			zone.reset();
@@ -288,7 +291,8 @@ public class CraftManager : MonoBehaviour {
 				if(button != null) {
                     buttonCount++;
 					zone.isEmpty = false;
-					zone.isIncorrect = !ingredientIsInReciepe(button, currentRecipe);
+					zone.isIncorrect = !ingredientIsInReciepe(button, currentRecipe) || placedItems.Contains(button.itemName);
+					placedItems.Add(button.itemName);
 					if(!zone.isIncorrect) {
 						correctCount++;
 					}
@@ -300,7 +304,7 @@ public class CraftManager : MonoBehaviour {
 		}
         
 		// Only correctly placed ingredients count, so success needs every ingredient slot filled
-		// with a recipe item; a repeated ingredient in two slots also counts twice.
+		// with a recipe item; a repeated ingredient counts in its first slot only.
 		if(correctCount == currentRecipe.ingredients.Length) {
 			_recipeValidated = true;
             

@@ -74,6 +74,8 @@ public class DropZone : UIDragDropContainer
             Debug.LogWarning("drop zone name : "+base.name);        
             // Re-reads TurnOff after each dialogue entry, so state changed in a conversation
             // reaches state_on and state_off.
+            // Initialized again with its room, the zone keeps a single observer.
+            DialogueManager.RemoveLuaObserver("Item['"+zoneName+"'].TurnOff", LuaWatchFrequency.EveryDialogueEntry, OnStateChanged);
             DialogueManager.AddLuaObserver("Item['"+zoneName+"'].TurnOff", LuaWatchFrequency.EveryDialogueEntry, OnStateChanged); 
             updateCurrentState(currentState);
         }
@@ -89,6 +91,10 @@ public class DropZone : UIDragDropContainer
         if(_indication != null) {
             _indication.setVisibility(false);
         }
+    }
+    
+    void OnDestroy() {
+        DialogueManager.RemoveLuaObserver("Item['"+zoneName+"'].TurnOff", LuaWatchFrequency.EveryDialogueEntry, OnStateChanged);
     }
     
     void OnStateChanged(LuaWatchItem luaWatchItem, PixelCrushers.DialogueSystem.Lua.Result newValue) {

@@ -130,9 +130,9 @@ public class InGameGuiHelper : MonoBehaviour
 			GameObject prefab = Resources.Load<GameObject>("images avatars/"+val);
 			if(prefab){
 				Vector3 oldPos = prefab.transform.position;
-				// A different name removes the old portrait first; with the same name a new copy
-				// is still added beside the existing one.
-				if(currentImageGaucheName != val){
+				// A portrait already shown is removed first, even with the same name, so one copy
+				// stays under the anchor.
+				if(currentImageGauche){
 					removeImage(currentImageGauche);
 				}
 				currentImageGaucheName = val;
@@ -154,7 +154,7 @@ public class InGameGuiHelper : MonoBehaviour
 		if(val != string.Empty){
 			GameObject prefab = Resources.Load<GameObject>("images avatars/"+val);
 			if(prefab){
-				if(currentImageDroiteName != val){
+				if(currentImageDroite){
 					removeImage(currentImageDroite);
 				}
 				currentImageDroiteName = val;

@@ -574,7 +574,7 @@ public class InventoryManager : MonoBehaviour {
         if (!inInventory(itemName, avatarName))
         {
             // The ownership field is set even for NPC avatars, but only non-NPC avatars get the
-            // item added to their list and shown in the GUI.
+            // item added to their list, and only the current player's items are shown in the GUI.
             DialogueLua.SetItemField(itemName, "inInventory", avatarName);
 
             ArrayList itemList = inventories[avatarName] as ArrayList;
@@ -598,7 +598,10 @@ public class InventoryManager : MonoBehaviour {
                     itemList.Add(item);
                 }
 
-                addToGui(prefab2D, item);
+                if (avatarName == currentPlayer)
+                {
+                    addToGui(prefab2D, item);
+                }
                     this.audioManager.playGUISound(this.audioManager.onItemAddedToInventory);
             }
 
@@ -727,7 +730,7 @@ public class InventoryManager : MonoBehaviour {
     {
         if (zone.reparentTarget != null)
         {
-            GameObject newObject = NGUITools.AddChild(zone.gameObject, prefab);
+            GameObject newObject = NGUITools.AddChild(zone.reparentTarget.gameObject, prefab);
         }
 
         // Each successful drop flips the zone's state, so dropping on the same zone twice returns

@@ -57,8 +57,8 @@ public class NGUIDialogueUIExtended : PixelCrushers.DialogueSystem.NGUI.NGUIDial
 	private string ColorToHex(EmphasisSetting settings)
 	{
 		Color color = new Color(settings.color.r, settings.color.g, settings.color.b, settings.color.a);
-		// Formats the 0..1 float channels, not 0..255 bytes.
-		string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
+		// Each 0..1 channel is scaled to a 0..255 byte, e.g. white gives FFFFFF.
+		string hex = ((int)(color.r*255)).ToString("X2") + ((int)(color.g*255)).ToString("X2") + ((int)(color.b*255)).ToString("X2");
 		return hex;
 	}
 	public override void ShowResponses(Subtitle subtitle, Response[] responses, float timeout)
@@ -139,7 +139,7 @@ public class NGUIDialogueUIExtended : PixelCrushers.DialogueSystem.NGUI.NGUIDial
 		Actor actor = PixelCrushers.DialogueSystem.DialogueManager.MasterDatabase.GetActor(actorInfosID);
 		
 		if(actor != null && !string.IsNullOrEmpty(actor.LocalizedName)){
-			dialogue.pcSubtitle.portraitName.text = actor.LocalizedName;
+			(actor.IsPlayer ? dialogue.pcSubtitle : dialogue.npcSubtitle).portraitName.text = actor.LocalizedName;
 		}
 	}
 	

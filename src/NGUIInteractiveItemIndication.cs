@@ -153,9 +153,9 @@ public class NGUIInteractiveItemIndication : MonoBehaviour {
                     bool hitted;
 
                     if(requireLineOfSight)
-                        hitted = Physics.Raycast( atPosition, temp, out hit, visibilityMask.value);
+                        hitted = Physics.Raycast( atPosition, temp, out hit, Mathf.Infinity, visibilityMask.value);
                     else
-                        hitted = Physics.Raycast( atPosition, temp, out hit, visibilityMaskAlt.value);
+                        hitted = Physics.Raycast( atPosition, temp, out hit, Mathf.Infinity, visibilityMaskAlt.value);
 
                     if( hitted ) {
                         if(hit.collider.tag == "MainCamera"){

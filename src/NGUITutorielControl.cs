@@ -10,6 +10,7 @@ public class NGUITutorielControl : AbstractUIControls
     public NGUISubtitleControls message;
 
     private GameObject currentTutoScreen;
+    private GameObject currentTutoPrefab;
 
     public void ShowSubtitle(Subtitle subtitle, string prefabPath)
     {
@@ -22,11 +23,12 @@ public class NGUITutorielControl : AbstractUIControls
 
             GameObject instance = Resources.Load(prefabPath+subtitle.dialogueEntry.VideoFile) as GameObject;
 
-            if (currentTutoScreen != instance)
+            if (currentTutoPrefab != instance)
             {
                 // The previous screen is removed even when the new prefab fails to load, leaving
                 // no screen.
                 RemoveImage();
+                currentTutoPrefab = instance;
                 if (instance)
                 {
                      currentTutoScreen = NGUITools.AddChild(message.panel.gameObject, instance as GameObject);   
@@ -45,6 +47,7 @@ public class NGUITutorielControl : AbstractUIControls
     {
         if (currentTutoScreen)
             NGUITools.Destroy(currentTutoScreen);
+        currentTutoPrefab = null;
     }
 
     /// <summary>

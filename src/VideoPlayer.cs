@@ -79,15 +79,16 @@ public class VideoPlayer : MonoBehaviour {
 		
 		if (GUILayout.Button("next video", height)) {
 					
-			// Cycles through urls and wraps from the last back to 0; an empty urls array throws
-			// here.
+			// Cycles through urls and wraps from the last back to 0; with no urls the url stays.
 			if(currentUrl < urls.Length - 1){
 				currentUrl++;
 			}else{
 				currentUrl = 0;
 			}
 			
-			url = serverPath + urls[currentUrl];
+			if(urls.Length > 0){
+				url = serverPath + urls[currentUrl];
+			}
 			
 		}
 		

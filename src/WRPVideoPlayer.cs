@@ -27,6 +27,13 @@ public class WRPVideoPlayer : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 	}
 	
+	void OnDestroy()
+	{
+        WRPAndroidVideoPlayerBinding.onVideoPlaybackCompleteEvent -= VideoPlayBackCompletedNormally;
+        WRPAndroidVideoPlayerBinding.onVideoEndBySkipEvent -= VideoPlaybackEndedBySkipButton;
+        WRPAndroidVideoPlayerBinding.onVideoEndByMinimizeEvent -= onVideoEndByMinimizing;
+	}
+	
 
     public void playVideo( string videoID )
     {

@@ -136,5 +136,8 @@ public class ActionTests
 		LevelTests.InOrder(screen, "gui field http://media-host.example/Video/MP4_SHD.mp4", "gui button next video", "gui button load");
 		Assert.Contains("[movie] http://www.media-host.example/Video/MP4_SD.mp4", play.Do("click next video", "click next video", "click load"));
 		Assert.Contains("[movie] http://www.media-host.example/Video/MP4_HD.mp4", play.Do("click next video", "click load"));
+		// With no urls, next video keeps the url shown.
+		Plays.Get<VideoPlayer>("VideoPlayer").urls = new string[0];
+		Assert.Contains("[movie] http://www.media-host.example/Video/MP4_HD.mp4", play.Do("click next video", "click load"));
 	}
 }

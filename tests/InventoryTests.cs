@@ -80,6 +80,29 @@ public class InventoryTests
 	}
 
 	[Fact]
+	public void ALongRecipeShowsAZoneEachAndGivesWayToAnother()
+	{
+		Play play = Plays.InLevel();
+		Recipe("cinq", "ficelle", "baton", "canne", "cle", "bouton");
+		Recipe("trois", "cle", "lampe", "bouton");
+		foreach (string item in new[] { "ficelle", "baton", "cle", "lampe" }) Give(item);
+		// The baton in hand opens the kitchen door's line first.
+		play.Do("click inventoryButton", "click continueButton");
+		Assert.Contains("new recipe : cinq", play.Do("drag ficelle2D baton2D"));
+		Assert.Equal(6, GameHost.Find("craftContainer").GetComponentsInChildren<CraftDropZone>().Length);
+		Assert.Contains("new recipe : trois", play.Do("drag lampe2D cle2D"));
+		Assert.Equal(4, GameHost.Find("craftContainer").GetComponentsInChildren<CraftDropZone>().Length);
+		Assert.NotNull(GameHost.Find("inventoryGrid/ficelle2D"));
+	}
+
+	private static void Recipe(string name, params string[] items)
+	{
+		CraftRecipe recipe = new GameObject(name).AddComponent<CraftRecipe>();
+		recipe.transform.parent = Inventory.recipesContainer.transform;
+		recipe.ingredients = System.Array.ConvertAll(items, item => (Resources.Load("Prefabs/items/" + item + "2D") as GameObject).GetComponent<InventoryButton>());
+	}
+
+	[Fact]
 	public void HandOverRules()
 	{
 		Play play = Plays.InLevel();

@@ -99,6 +99,10 @@ public class LevelTests
 		Assert.Equal(1f, Plays.Get<NavMeshPortal>("porteCuisine").indication.sprites[0].alpha);
 		Assert.Equal(0f, Plays.Get<NavMeshPortal>("porteSalon").indication.sprites[0].alpha);
 		Assert.Equal(0f, Plays.Get<DropZone>("serrure").indication.sprites[0].alpha);
+		// Only the visibility layers hide a marker: an item between it and the camera does not.
+		GameHost.Find("bouton").transform.position = new Vector3(0.5f, 1.5f, -3.75f);
+		play.Do("wait 1");
+		Assert.Equal(ficelle, Plays.Get<PickObject>("ficelle").indication.sprites[0].alpha);
 
 		string picked = play.Do("click " + Plays.Get<PickObject>("ficelle").indication.name);
 		Assert.Contains("pick ficelle", picked);

@@ -77,6 +77,11 @@ namespace PixelCrushers.DialogueSystem
             luaChangedHandler(this, value);
         }
 
+        internal bool Watches(string expression, LuaChangedDelegate handler)
+        {
+            return expression == luaExpression && handler == luaChangedHandler;
+        }
+
         private static string Key(Lua.Result r)
         {
             return r.HasReturnValue ? (r.IsString ? "s:" : r.IsBool ? "b:" : "n:") + r.AsString : "nil";
@@ -231,6 +236,11 @@ namespace PixelCrushers.DialogueSystem
         public static void AddLuaObserver(string luaExpression, LuaWatchFrequency frequency, LuaChangedDelegate luaChangedHandler)
         {
             observers.Add(new LuaWatchItem(luaExpression, luaChangedHandler));
+        }
+
+        public static void RemoveLuaObserver(string luaExpression, LuaWatchFrequency frequency, LuaChangedDelegate luaChangedHandler)
+        {
+            observers.RemoveAll(item => item.Watches(luaExpression, luaChangedHandler));
         }
 
         public static void RemoveAllObservers()

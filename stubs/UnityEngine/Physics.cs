@@ -47,15 +47,13 @@ namespace UnityEngine
 
     public static class Physics
     {
-        const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
         {
             Ray ray = new Ray(origin, direction);
             List<RaycastHit> hits = new List<RaycastHit>();
             foreach (Collider c in Engine.LiveComponents<Collider>())
             {
-                if (!c.enabled || (DefaultRaycastLayers & (1 << c.gameObject.layer)) == 0) continue;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 RaycastHit h;
                 if (c.Raycast(ray, out h, distance)) hits.Add(h);
             }
