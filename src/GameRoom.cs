@@ -271,7 +271,7 @@ public class GameRoom : MonoBehaviour {
 
 		
 		// Each portal is added twice.
-		int currentIndex = portals.Add( portal );
+		portals.Add( portal );
 		
 		
 		portals.Add( portal );
@@ -297,17 +297,17 @@ public class GameRoom : MonoBehaviour {
 		NavMeshPortal res = null;
 
 		// Starts at infinity so the first portal is always closer; returns null for an empty room.
-		float delay = Mathf.Infinity;
+		float nearestDistance = Mathf.Infinity;
 		
 		
 		foreach (NavMeshPortal portal in portals)
 		{
 			float _distance = Vector3.Distance(portal.transform.position,position);
 			
-			if(_distance < delay){
+			if(_distance < nearestDistance){
 				
 				res = portal;
-				delay = _distance;
+				nearestDistance = _distance;
 			}
 		}
 		

@@ -38,7 +38,7 @@ public class NavMeshPortal : MonoBehaviour {
 	public string targetPortalName;
 	
 	//targetPortal in scene
-	private NavMeshPortal _the_targetPortal;
+	private NavMeshPortal _targetPortal;
 	//if a player is moving to the portal, insure that no other player can use the portal at the same time
 	private bool isOccupied = false;
 	
@@ -118,8 +118,8 @@ public class NavMeshPortal : MonoBehaviour {
 		
 		
 		// A move starts only when no conversation runs, the target portal is in another room and
-		// this portal is free; _the_targetPortal must already be set or this throws.
-		if(!DialogueManager.IsConversationActive && inventory.currentAvatar.currentRoom != _the_targetPortal.room && !isOccupied){
+		// this portal is free; _targetPortal must already be set or this throws.
+		if(!DialogueManager.IsConversationActive && inventory.currentAvatar.currentRoom != _targetPortal.room && !isOccupied){
 			
 			inputManager.clickOnPortal(this);
 			inventory.currentAvatar.MoveToPortal(this);
@@ -129,12 +129,12 @@ public class NavMeshPortal : MonoBehaviour {
 		
 	public NavMeshPortal targetPortal
 	{
-	    get { return _the_targetPortal; }
+	    get { return _targetPortal; }
 	}
 	
 	public void setTargetPortal(NavMeshPortal target){
-		_the_targetPortal = target;
-		Debug.Log(_the_targetPortal);
+		_targetPortal = target;
+		Debug.Log(_targetPortal);
 	}
 	
 	
@@ -143,11 +143,11 @@ public class NavMeshPortal : MonoBehaviour {
 		avatar = pAvatar;
 		avatarGO = avatar.gameObject;
 		
-		if (_the_targetPortal)
+		if (_targetPortal)
 		{
 			// Refuses the move while the target side is mid-traversal or its room is turned off;
 			// the avatar then stops and says the room's off message instead.
-			if ( !_the_targetPortal.isTraversing && !_the_targetPortal.room.isOff ){
+			if ( !_targetPortal.isTraversing && !_targetPortal.room.isOff ){
 				
 				Debug.Log("Traversing portal");
 				isTraversing = true;
@@ -166,7 +166,7 @@ public class NavMeshPortal : MonoBehaviour {
 				NavMeshAgent startNavMeshAgent = avatarGO.GetComponent<NavMeshAgent>();
 				startNavMeshAgent.Stop();
 				startNavMeshAgent.ResetPath();
-				avatar.SpeakToSelf(_the_targetPortal.room.OffMessage);
+				avatar.SpeakToSelf(_targetPortal.room.OffMessage);
 			}
 		}
 	}
@@ -193,8 +193,8 @@ public class NavMeshPortal : MonoBehaviour {
 
 		
 		
-		if(_the_targetPortal){
-			avatar.changeCurrentRoom(_the_targetPortal.room,_the_targetPortal);
+		if(_targetPortal){
+			avatar.changeCurrentRoom(_targetPortal.room,_targetPortal);
 		}
 		
 		
@@ -207,8 +207,8 @@ public class NavMeshPortal : MonoBehaviour {
 		
 		// Marks the target as traversing so a second avatar cannot enter from that side until
 		// freePortal clears it.
-		if(_the_targetPortal)
-			_the_targetPortal.isTraversing = true;
+		if(_targetPortal)
+			_targetPortal.isTraversing = true;
 		
 		avatarGO = pAvatar.gameObject;
 		avatar = avatarGO.GetComponent<GameAvatar>();
@@ -239,8 +239,8 @@ public class NavMeshPortal : MonoBehaviour {
 	}
 	
 	private void freePortal(){
-		if(_the_targetPortal)
-			_the_targetPortal.isTraversing = false;
+		if(_targetPortal)
+			_targetPortal.isTraversing = false;
 		
 		isTraversing = false;
 		isOccupied = false;
@@ -270,16 +270,16 @@ public class NavMeshPortal : MonoBehaviour {
 			// Index 0 of GetComponentsInChildren is this portal's own transform.
 			Vector3 position = allChildren[0].position;
       
-	       	Vector2 screen = (Vector2) inputManager.MainCamera.camera.WorldToScreenPoint(position);
+	       	Vector2 screen = inputManager.MainCamera.camera.WorldToScreenPoint(position);
 	 
 	      
 				
 			string myString = string.Empty;
 			
-			if( _the_targetPortal ){
+			if( _targetPortal ){
 				
-				if(_the_targetPortal.room){
-					myString += "vers "+_the_targetPortal.room.roomName + "#" + _the_targetPortal.portalName;
+				if(_targetPortal.room){
+					myString += "vers "+_targetPortal.room.roomName + "#" + _targetPortal.portalName;
 				}
 				else{
 					myString += room.roomName + "#" + portalName;

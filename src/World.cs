@@ -325,7 +325,7 @@ public class World : MonoBehaviour
             roomsList[registeredRoom].activatingTime = elapsed;
 
             registeredRoom++;
-            loadingRatio = ((float)registeredRoom / (float)roomsList.Length);
+            loadingRatio = ((float)registeredRoom / roomsList.Length);
 
         }
 
@@ -511,11 +511,11 @@ public class World : MonoBehaviour
     {
         var isColliding = false;
         BoxCollider[] roomCollider = room.gameObject.GetComponentsInChildren<BoxCollider>();
-        foreach (BoxCollider tmbCollider in roomCollider)
+        foreach (BoxCollider boxCollider in roomCollider)
         {
             // Axis-aligned bounds are compared, so a touching or rotated box can count as an
             // overlap.
-            bool intersecting = avatar.gameObject.collider.bounds.Intersects(tmbCollider.bounds);
+            bool intersecting = avatar.gameObject.collider.bounds.Intersects(boxCollider.bounds);
             if (intersecting) isColliding = true;
         }
         return isColliding;
