@@ -181,7 +181,7 @@ public class GameEnvironment
 	/// </summary>
 	public string resetGroupProgess(string groupID){
 		
-		string firstLevelId = string.Empty;
+		string lastLevelId = string.Empty;
 		
 		string[] levels = sceneManager.LevelsInGroup(groupID);
 		
@@ -190,13 +190,13 @@ public class GameEnvironment
 		foreach (string levelId in levels) {
 			
 			sceneManager.LevelProgress.SetLevelStatus(levelId , SMLevelStatus.New);
-			firstLevelId = levelId;
+			lastLevelId = levelId;
 			
 		}
 		
 		sceneManager.LevelProgress.SetGroupStatus(groupID,SMGroupStatus.New);
 		
-		return firstLevelId;
+		return lastLevelId;
 	}
 	
 	public void debugTest(){

@@ -137,7 +137,6 @@ public class InGameGuiHelper : MonoBehaviour
 				}
 				currentImageGaucheName = val;
 				currentImageGauche = NGUITools.AddChild(anchorImageGauche.gameObject, prefab);
-				UISprite image = currentImageGauche.GetComponent<UISprite>();
 				Debug.Log(oldPos +">>"+ currentImageGauche.transform.position);
 			}
 		}
@@ -230,15 +229,13 @@ public class InGameGuiHelper : MonoBehaviour
 	
 	private NGUIInteractiveItemIndication instanciateIndication(string pName, string prefabName)
 	{
-		string name = pName;
-		
 		//correction de bug sur le nom d'indication : sinon les chiffres sont enlevés : ce qui donne des doublons sur certains noms d'objets.
-		string objectIndicationName = "i_"+indicationCount+"_item_"+name;
+		string objectIndicationName = "i_"+indicationCount+"_item_"+pName;
 		var prefab = Resources.Load("Prefabs/NGUI/"+prefabName, typeof(GameObject)) as GameObject;
 		var prefabScript = prefab.GetComponent<NGUIInteractiveItemIndication>();
 		// This writes onto the loaded prefab asset, not the copy; the value reaches the copy
 		// because it is cloned afterwards.
-		prefabScript.chatMapperName = name;
+		prefabScript.chatMapperName = pName;
 		
 		// Markers go under indicationsContainer, so hiding that container hides all of them at
 		// once.
@@ -257,7 +254,7 @@ public class InGameGuiHelper : MonoBehaviour
 	public void showInGameGui(bool value)
 	{
 		// Disabling the panel hides the main interface without deactivating its objects.
-		ScreenContainerPanel.enabled = value ? true : false;
+		ScreenContainerPanel.enabled = value;
 		if(miniMap){
 			miniMap.SetActive(value);
 		}

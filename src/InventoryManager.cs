@@ -205,9 +205,6 @@ public class InventoryManager : MonoBehaviour {
     /// </summary>
     public void checkAstuceButton()
     {
-        // The local is read but not used after this line. Reading aviableAstuce asks the Dialogue
-        // System whether "ASTUCES" has a valid entry.
-        bool aa = aviableAstuce;
         // The hint sound plays only when the reload timer has finished (astuceReloaded), no
         // conversation is running and a hint entry is valid.
         if (astuceReloaded && !DialogueManager.IsConversationActive && aviableAstuce)
@@ -359,28 +356,28 @@ public class InventoryManager : MonoBehaviour {
     /// <param name="newValue"></param>
     private void OnGiveItemChanged(LuaWatchItem luaWatchItem, PixelCrushers.DialogueSystem.Lua.Result newValue)
     {
-        string gv = newValue.AsString;
+        string itemName = newValue.AsString;
         string destinationAvatar = currentPlayer;
         // The value has the format "itemName" or "itemName#avatarName". For example, "key#Lola"
         // gives the item key to Lola, and a value without "#" gives it to the current player.
-        if (gv.IndexOf("#") > -1)
+        if (itemName.IndexOf("#") > -1)
         {
-            string[] tab = gv.Split("#"[0]);
-            gv = tab[0];
+            string[] tab = itemName.Split("#"[0]);
+            itemName = tab[0];
             destinationAvatar = tab[1];
         }
-        if (gv != string.Empty)
+        if (itemName != string.Empty)
         {
             // The item name must match a prefab under Resources/Prefabs/items that carries a
             // PickObject component. If it does not, the request is ignored.
-            GameObject obj = Resources.Load("Prefabs/items/" + gv, typeof(GameObject)) as GameObject;
+            GameObject obj = Resources.Load("Prefabs/items/" + itemName, typeof(GameObject)) as GameObject;
             if (obj)
             {
-                PickObject ob = obj.GetComponent<PickObject>();
-                if (ob != null)
+                PickObject pickObject = obj.GetComponent<PickObject>();
+                if (pickObject != null)
                 {
-                    string avatarWhereIsTheItem = DialogueLua.GetItemField(gv, "inInventory").AsString;
-                    InventoryItem item = getItemFromInventory(gv, avatarWhereIsTheItem);
+                    string avatarWhereIsTheItem = DialogueLua.GetItemField(itemName, "inInventory").AsString;
+                    InventoryItem item = getItemFromInventory(itemName, avatarWhereIsTheItem);
 
                     // An item already held by an avatar is moved to the new owner rather than
                     // duplicated. Otherwise a new item is created from the prefab.
@@ -391,8 +388,8 @@ public class InventoryManager : MonoBehaviour {
                     }
                     else
                     {
-                        Debug.Log(">> donne " + ob.itemName + " a " + destinationAvatar);
-                        addToInventory(ob.itemName, destinationAvatar, ob.prefab2D);
+                        Debug.Log(">> donne " + pickObject.itemName + " a " + destinationAvatar);
+                        addToInventory(pickObject.itemName, destinationAvatar, pickObject.prefab2D);
                     }
                 }
             }
@@ -730,7 +727,7 @@ public class InventoryManager : MonoBehaviour {
     {
         if (zone.reparentTarget != null)
         {
-            GameObject newObject = NGUITools.AddChild(zone.reparentTarget.gameObject, prefab);
+            NGUITools.AddChild(zone.reparentTarget.gameObject, prefab);
         }
 
         // Each successful drop flips the zone's state, so dropping on the same zone twice returns

@@ -84,7 +84,7 @@ public class NGUIDialogueUIExtended : PixelCrushers.DialogueSystem.NGUI.NGUIDial
 		bool isTuto = subtitle.dialogueEntry.conversationID == CONVERSATION_ID_TUTORIELS;
 		
 		// Any conversation whose title contains "CINEMATIC" is treated as a cinematic.
-		bool isCinematic = DialogueManager.MasterDatabase.GetConversation(subtitle.dialogueEntry.conversationID).Title.IndexOf("CINEMATIC") > -1 ? true : false;
+		bool isCinematic = DialogueManager.MasterDatabase.GetConversation(subtitle.dialogueEntry.conversationID).Title.IndexOf("CINEMATIC") > -1;
 		bool isIntro = subtitle.dialogueEntry.conversationID == CONVERSATION_ID_OUTRO || subtitle.dialogueEntry.conversationID == CONVERSATION_ID_INTRO;
 
 		GuiHelper.showInGameGui(false);

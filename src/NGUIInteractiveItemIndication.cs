@@ -45,7 +45,7 @@ public class NGUIInteractiveItemIndication : MonoBehaviour {
        mTrans = transform;
        mWidget = GetComponentInChildren<UIWidget>();
        mButton = GetComponent<UIButton>();
-       mCollider = GetComponent<BoxCollider>() as BoxCollider;
+       mCollider = GetComponent<BoxCollider>();
        visibilityMask = (1<< LayerMask.NameToLayer("Player"))|(1<< LayerMask.NameToLayer("Obstacles")|(1<< LayerMask.NameToLayer("GUI")));
        visibilityMaskAlt = (1<< LayerMask.NameToLayer("Player"))|(1<< LayerMask.NameToLayer("GUI"));
 
@@ -68,7 +68,7 @@ public class NGUIInteractiveItemIndication : MonoBehaviour {
         return (t == d) ? b + c : c * (-Mathf.Pow( 2, -10 * t / d ) + 1) + b;
     }
 
-    float custom(float start,float end,float value)
+    float lerpOnCurve(float start,float end,float value)
 	{
 		return Mathf.Lerp(start,end,Curve.Evaluate(value));
 	}
@@ -125,8 +125,8 @@ public class NGUIInteractiveItemIndication : MonoBehaviour {
                 
                 // Converts pixels to viewport units for the UI camera, e.g. x=480 on a 960-wide
                 // screen gives 0.5.
-                itemScreenPosition.x = Mathf.Clamp01(itemScreenPosition.x/(float)Screen.width);
-                itemScreenPosition.y = Mathf.Clamp01(itemScreenPosition.y/(float)Screen.height);
+                itemScreenPosition.x = Mathf.Clamp01(itemScreenPosition.x/Screen.width);
+                itemScreenPosition.y = Mathf.Clamp01(itemScreenPosition.y/Screen.height);
 
                 mTrans.position = uiCamera.ViewportToWorldPoint(itemScreenPosition);
                 // Rounds to whole units so an orthographic NGUI widget lands on whole pixels.
@@ -148,14 +148,14 @@ public class NGUIInteractiveItemIndication : MonoBehaviour {
                     // The ray goes from the item toward the main camera. A first hit tagged
                     // MainCamera keeps the marker visible, any other first hit hides it, and no
                     // hit leaves it visible.
-                    Vector3 temp = Camera.main.transform.position - atPosition;
+                    Vector3 toCamera = Camera.main.transform.position - atPosition;
 
                     bool hitted;
 
                     if(requireLineOfSight)
-                        hitted = Physics.Raycast( atPosition, temp, out hit, Mathf.Infinity, visibilityMask.value);
+                        hitted = Physics.Raycast( atPosition, toCamera, out hit, Mathf.Infinity, visibilityMask.value);
                     else
-                        hitted = Physics.Raycast( atPosition, temp, out hit, Mathf.Infinity, visibilityMaskAlt.value);
+                        hitted = Physics.Raycast( atPosition, toCamera, out hit, Mathf.Infinity, visibilityMaskAlt.value);
 
                     if( hitted ) {
                         if(hit.collider.tag == "MainCamera"){
@@ -173,7 +173,7 @@ public class NGUIInteractiveItemIndication : MonoBehaviour {
                 // in 0..1. With a linear curve, distance 1.75 and radius 3.5 give alpha 0.5.
                 if(inFieldOfViews && fadeFromDistance){
                     float distance = Vector3.Distance(inventory.currentAvatar.transform.position, atPosition);  
-                    currentAlpha = 1.0f - custom(0,1,distance/indicationRadius);
+                    currentAlpha = 1.0f - lerpOnCurve(0,1,distance/indicationRadius);
                 }
                 else if (inFieldOfViews){
                     currentAlpha = 1.0f;         

@@ -21,17 +21,17 @@ public class NGUITutorielControl : AbstractUIControls
         if (subtitle.dialogueEntry.VideoFile != string.Empty)
         {
 
-            GameObject instance = Resources.Load(prefabPath+subtitle.dialogueEntry.VideoFile) as GameObject;
+            GameObject prefab = Resources.Load(prefabPath+subtitle.dialogueEntry.VideoFile) as GameObject;
 
-            if (currentTutoPrefab != instance)
+            if (currentTutoPrefab != prefab)
             {
                 // The previous screen is removed even when the new prefab fails to load, leaving
                 // no screen.
                 RemoveImage();
-                currentTutoPrefab = instance;
-                if (instance)
+                currentTutoPrefab = prefab;
+                if (prefab)
                 {
-                     currentTutoScreen = NGUITools.AddChild(message.panel.gameObject, instance as GameObject);   
+                     currentTutoScreen = NGUITools.AddChild(message.panel.gameObject, prefab);   
                 }
             }
         }

@@ -56,11 +56,11 @@ public class ScreenSettings : MonoBehaviour {
 
 		// The tutorial panel goes under this object's parent, or one level higher when that parent
 		// is SettingsScreen; it starts hidden.
-		GameObject parent = ((transform.parent as Transform).gameObject as GameObject);
+		GameObject parent = transform.parent.gameObject;
 
-		if((gameObject.transform.parent as Transform).name == "SettingsScreen")
+		if(gameObject.transform.parent.name == "SettingsScreen")
 		{
-			parent = ((gameObject.transform.parent.parent as Transform).gameObject as GameObject);
+			parent = gameObject.transform.parent.parent.gameObject;
 		}
 		
 		GameObject panelTutorielPrefab = Resources.Load<GameObject>("Prefabs/NGUI/Screens/PanelTutoriels");
