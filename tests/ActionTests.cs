@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>PlayMaker actions, the loading transition, videos and the small visuals (issue: actions and visuals).</summary>
+/// <summary>PlayMaker actions, the loading transition, videos and the small visuals.</summary>
 public class ActionTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using PixelCrushers.DialogueSystem;
 using Xunit;
 
-/// <summary>Conversations, the dialogue UI, given items and hints (issue: conversations).</summary>
+/// <summary>Conversations, the dialogue UI, given items and hints.</summary>
 public class DialogueTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using PixelCrushers.DialogueSystem;
 using Xunit;
 
-/// <summary>The inventory panel, and what the level's chain (LevelTests) leaves out: refusals and items sent back (issue: inventory).</summary>
+/// <summary>The inventory panel, and what the level's chain (LevelTests) leaves out: refusals and items sent back.</summary>
 public class InventoryTests
 {
 	private static InventoryManager Inventory { get { return InventoryManager.GetInstance(); } }

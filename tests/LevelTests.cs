@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A level loads, its rooms and portals work, and it ends, restarts or moves on (issue: levels).</summary>
+/// <summary>A level loads, its rooms and portals work, and it ends, restarts or moves on.</summary>
 public class LevelTests
 {
 	public static void InOrder(string log, params string[] lines)

@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>The menus and screens, tapped through as a user would (issue: menus and screens).</summary>
+/// <summary>The menus and screens, tapped through as a user would.</summary>
 public class MenuTests
 {
 	[Fact]
