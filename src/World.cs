@@ -449,8 +449,7 @@ public class World : MonoBehaviour
 
         foreach (NavMeshPortal portal in _portals)
         {
-            NavMeshPortal tmpTargetPortal = getTargetPortal(portal);
-            portal.setTargetPortal(tmpTargetPortal);
+            portal.setTargetPortal(getTargetPortal(portal));
         }
     }
 
@@ -471,8 +470,7 @@ public class World : MonoBehaviour
         {
             string[] tmpName = portal.targetPortalName.Split("#"[0]);
             GameRoom tmpRoom = getRoomByName(tmpName[0]);
-            NavMeshPortal tmpPortal = tmpRoom.getPortalByName(tmpName[1]);
-            return tmpPortal;
+            return tmpRoom.getPortalByName(tmpName[1]);
         }
         return null;
     }
